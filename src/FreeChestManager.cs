@@ -1,0 +1,197 @@
+using BSKCore;
+using RenveVel;
+using BSKUtil;
+using UnityEngine;
+
+
+public class FreeChestManager : Singleton<FreeChestManager>
+{
+    private const uint NotificationFinishedFreeChest = 40u;
+
+    private long lastFinishWatchingVideoTimestamp = 0;
+    private int continousTimeOfBackingHome = 0;
+    private FreeChestDidFinished showFreeChestCallback = null;
+    private long lastShowFreeChestTimestamp = 0;
+    private bool hasRegisterFreeChestFinishedNotification = false;
+
+    private bool enable;
+    /// <summary>
+    /// Despite its name, this sets enable to false. enable starts as false and nothing shown sets
+    /// it to true, so both should-show checks always return false.
+    /// </summary>
+    public void enableFreeChest()
+    {
+        enable = false;
+    }
+
+    public bool shouldShowFreeChestAfterGameOver()
+    {
+        if (!enable) { return false; }
+        Debug.Log("check whether should show free chest after game over");
+        // All timestamps here are whole UTC seconds, derived from milliseconds divided by 1000.
+        long currentTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
+        Debug.Log("lastShowFreeChestTimestamp:" + lastShowFreeChestTimestamp);
+        Debug.Log("currentTimestamp:" + currentTimestamp);
+		Debug.Log("FreeChestOpeningMinInterval:" + CommonDataManager.Instance.FreeChestOpeningMinInterval);
+        if (currentTimestamp - lastShowFreeChestTimestamp < CommonDataManager.Instance.FreeChestOpeningMinInterval)
+        {
+            Debug.Log("open free chest too frequently");
+            return false;
+        }
+
+		Debug.Log("FreeChestOpeningTimeInDay:" + CommonDataManager.Instance.FreeChestOpeningTimeInDay);
+		Debug.Log("FreeChestMaxTimesPerDay:" + CommonDataManager.Instance.FreeChestMaxTimesPerDay);
+        // The daily cap applies only on the same day of the year. A new day bypasses it even
+        // before the counter is reset in showFreeChest.
+        if (CommonDataManager.Instance.FreeChestOpeningTimeInDay >= CommonDataManager.Instance.FreeChestMaxTimesPerDay && !isNewDay())
+        {
+            Debug.Log("free chest has been opened too much times in day ");
+            return false;
+        }
+		
+		Debug.Log("FreeChestTriggerMinVideoInterval:"+CommonDataManager.Instance.FreeChestTriggerMinVideoInterval );
+        
+		// condition to show free chest, ensure user will get chance continous watching video 
+        if (currentTimestamp - lastFinishWatchingVideoTimestamp  < CommonDataManager.Instance.FreeChestTriggerMinVideoInterval)
+        {
+            Debug.Log("show free chest condition:  video interval ok");
+            return true;
+        }
+
+        // With no rewarded video ready, the chest acts as a substitute. When a video is ready, no
+        // chest is shown.
+        if (!RewardAdsManager.Instance.IsCanShow())
+        {
+            Debug.Log("show free chest condition: no video");
+            return true;
+        }
+
+        Debug.Log("video is ready, no free chest");
+
+        return false;
+    }
+
+    public void tryToShowFreeChestAfterGameOver(FreeChestDidFinished callback = null)
+    {
+        if (shouldShowFreeChestAfterGameOver())
+        {
+            Debug.Log("will show free chest when backing home ");
+            showFreeChest(callback);
+        }
+    }
+
+    public void didFinishWatchingVideo()
+    {
+        lastFinishWatchingVideoTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
+    }
+
+    private bool isNewDay(){
+        // DayOfYear alone matches the same day in different years, for example 5 March one year
+        // and 5 March the next, or any date a year apart with the same day number.
+        int currentYearDay = System.DateTime.Now.DayOfYear;
+        Debug.Log("currentYearDay " + currentYearDay);
+        Debug.Log("FreeChestTriggerDay "+ CommonDataManager.Instance.FreeChestTriggerDay);
+        
+        return currentYearDay != CommonDataManager.Instance.FreeChestTriggerDay;
+    }
+
+    public bool shouldShowFreeChestWhenBackingHome()
+    {
+        if (!enable) { return false; }
+        Debug.Log("check whether should show free chest when backing home");
+		Debug.Log("lastShowFreeChestTimestamp:" + lastShowFreeChestTimestamp);
+		Debug.Log("FreeChestOpeningMinInterval:" + CommonDataManager.Instance.FreeChestOpeningMinInterval);
+        long currentTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
+        Debug.Log( "currentTimestamp:" + currentTimestamp);
+        if (currentTimestamp - lastShowFreeChestTimestamp < CommonDataManager.Instance.FreeChestOpeningMinInterval)
+        {
+            Debug.Log("open free chest too frequently");
+            return false;
+        }
+        
+        Debug.Log("FreeChestOpeningTimeInDay:" + CommonDataManager.Instance.FreeChestOpeningTimeInDay);
+		Debug.Log("FreeChestMaxTimesPerDay:" + CommonDataManager.Instance.FreeChestMaxTimesPerDay);
+        if (CommonDataManager.Instance.FreeChestOpeningTimeInDay >= CommonDataManager.Instance.FreeChestMaxTimesPerDay && !isNewDay())
+        {
+            Debug.Log("free chest has been opened too much times in day ");
+            return false;
+        }
+        
+        Debug.Log("check whether should show free chest when backing home");
+        Debug.Log("ccontinousTimeOfBackingHome " + continousTimeOfBackingHome);
+        Debug.Log("FreeChestTriggerBackHomeTimes "+ CommonDataManager.Instance.FreeChestTriggerBackHomeTimes);
+        
+        // Counts game-over returns home since the last chest shown on this path. It resets only in
+        // tryToShowFreeChestWhenBackingHome.
+        return continousTimeOfBackingHome >= CommonDataManager.Instance.FreeChestTriggerBackHomeTimes;
+    }
+
+    public void didBackingHomeAfterFinishGame()
+    {
+        continousTimeOfBackingHome ++;
+    }
+
+    public void tryToShowFreeChestWhenBackingHome(FreeChestDidFinished callback = null)
+    {  
+        if (shouldShowFreeChestWhenBackingHome())
+        {
+            Debug.Log("will show free chest when backing home ");
+            showFreeChest(callback);
+            continousTimeOfBackingHome = 0;
+        }
+    }
+    private bool showBeforeInThisSession = false;
+
+    /// <summary>
+    /// hasRegister is set only in the else branch, which never runs while it is false, so the
+    /// listener is added again on every showFreeChest.
+    /// </summary>
+    private void registerNotification()
+    {
+        if (!hasRegisterFreeChestFinishedNotification)
+        {
+            NotificationController.Instance.AddNotificationListener(NotificationFinishedFreeChest, didFinishedFreeChest);
+        }
+        else
+        {
+            hasRegisterFreeChestFinishedNotification = true;
+        }
+    }
+
+    private void didFinishedFreeChest(Notification notification)
+    {
+        if (showFreeChestCallback != null)
+        {
+            showFreeChestCallback();
+            // The callback is cleared so it runs at most once per shown chest.
+            showFreeChestCallback = null;
+        }
+    }
+
+    private void showFreeChest(FreeChestDidFinished callback = null)
+    {
+        Debug.Log("will show free chest");
+        registerNotification();
+        showFreeChestCallback = callback;
+        WindowUtil.ShowPopUpWindow("BigWinView");
+        lastShowFreeChestTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
+        int currentYearDay = System.DateTime.Now.DayOfYear;
+        // The new-day reset has to run before the increment so the first chest of a day counts as
+        // 1.
+        if (isNewDay()){
+            Debug.Log("free chest : a new day arrived");
+            CommonDataManager.Instance.FreeChestOpeningTimeInDay = 0;
+            CommonDataManager.Instance.FreeChestTriggerDay =currentYearDay;
+        }
+        CommonDataManager.Instance.FreeChestOpeningTimeInDay += 1;
+
+        if (!showBeforeInThisSession)
+        {
+            showBeforeInThisSession = true;
+            // This is logged once per manager instance, measured in seconds from
+            // EveryStartTimestamp.
+            long timeInteraval = TimeUtils.GetCurrentUTSeconds() - CommonDataManager.Instance.EveryStartTimestamp;
+            EventLogger.Instance.LogEvent("chest_first_showtime", "time_interval", timeInteraval.ToString());
+        }
+    }
+}
