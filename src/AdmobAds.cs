@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using GoogleMobileAds.Api;
-using PRIROLIOCore;
+using BSKCore;
 
 /// <summary>
 /// AdMob rewarded video. It reports through RewardAdsManager, not the interstitial manager.

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using PRIROLIOCore;
+using BSKCore;
 
 /// <summary>
 /// AppLovin incentivised interstitial. Its SDK events come as string messages through HandleMsg.

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIROLIOUtil;
+using BSKUtil;
 using UnityEngine.UI;
 
 public class BallSkin : MonoBehaviour

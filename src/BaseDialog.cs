@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using PRIROLIOCore;
-using PRIROLIOUtil;
+using BSKCore;
+using BSKUtil;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

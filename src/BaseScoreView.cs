@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
 using UnityEngine;
 using UnityEngine.Events;
@@ -19,7 +19,7 @@ public abstract class BaseScoreView : MonoBehaviour {
     protected abstract void InitView();
 
     void Awake() {
-        AllObjects = PRIROLIOUtil.GameUIUtils.CollectAllGameObjects(gameObject);
+        AllObjects = BSKUtil.GameUIUtils.CollectAllGameObjects(gameObject);
 
         // Switching to game over in Awake happens before any Start, so other views see the final
         // state.
@@ -108,7 +108,7 @@ public abstract class BaseScoreView : MonoBehaviour {
         // Prompt only when reconnect is enabled and the device is offline; the queue resumes when
         // the prompt is dismissed.
         if (reconnectEnable && isOffline) {
-            var reconnectObj = PRIROLIOUtil.WindowUtil.ShowPopUpWindow("ReconnectView", -1, true);
+            var reconnectObj = BSKUtil.WindowUtil.ShowPopUpWindow("ReconnectView", -1, true);
             var dialog = reconnectObj.GetComponent<BaseDialog>();
             // If the popup has no BaseDialog, nothing resumes the queue.
             if (dialog) dialog.onDismiss += PerformNextAction;
@@ -143,7 +143,7 @@ public abstract class BaseScoreView : MonoBehaviour {
     }
 
     private void ShowBallSkinEquip() {
-        var skinUnlockObj = PRIROLIOUtil.WindowUtil.ShowPopUpWindow("SkinUnlockView");
+        var skinUnlockObj = BSKUtil.WindowUtil.ShowPopUpWindow("SkinUnlockView");
         var skinUnlockView = skinUnlockObj.GetComponent<SkinUnlockView>();
         if (skinUnlockView) {
             // Always shows and removes the first entry, so the list is consumed in unlock order,

@@ -1,8 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Net.NetworkInformation;
-using PRIROLIOUtil;
+using BSKUtil;
 using DG.Tweening;
+using RenveVel;
 using SSNativeAdsManagerNameSpace;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -230,10 +231,10 @@ public class BigwinComponent : MonoBehaviour {
         // Second press in Open closes; the interstitial is skipped after a doubled reward or once
         // a native ad was shown.
         if (state == BigwinState.Open) {
-            PRIROLIOCore.Singleton<PRIROLIOCore.NotificationController>.Instance.SendNotification(40u);
+            Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
             WindowUtil.CloseWindow(this.gameObject);
             if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {
-                Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin");
+                Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin", null);
             }
         } else {
             // Coins are granted on the first press, before any animation, so closing mid-animation
@@ -252,11 +253,11 @@ public class BigwinComponent : MonoBehaviour {
 
     public void closeAction() {
         VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_Cancel);
-        PRIROLIOCore.Singleton<PRIROLIOCore.NotificationController>.Instance.SendNotification(40u);
+        Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
         WindowUtil.CloseWindow(this.gameObject);
 
         if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow()) {
-            Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin");
+            Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin", null);
         }
         
         if (nativeAd != null) {

@@ -100,7 +100,7 @@ public class BuyCoinsView : BaseDialog
     
     private void CloseDialog()
     {
-        PRIROLIOUtil.WindowUtil.CloseWindow(gameObject);
+        BSKUtil.WindowUtil.CloseWindow(gameObject);
     }
     private void WatchAd()
     {

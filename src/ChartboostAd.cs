@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using PRIROLIOCore;
+using BSKCore;
 using ChartboostSDK;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
-using PRIROLIOUtil;
+using BSKUtil;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;

@@ -62,9 +62,8 @@ public class ClassicScoreView : BaseScoreView
 	private void ShowVideoTipsView() {
 		try {
 			bool exist = (_CoinView != null && _AdsforCoinButton != null && _CoinAdBtn != null);
-			// The coin-for-ad offer shows only when no video tip state is set; otherwise it is
-			// hidden.
-			if (exist && CoinManager.Instance.VideoTipStatus == VIDEO_TIP_STATUS.NONE) {
+			// The coin-for-ad offer shows only when the video tip is READY; otherwise it is hidden.
+			if (exist && CoinManager.Instance.VideoTipStatus == VideoTipStatus.READY) {
 				_CoinView.SetActive (true);
 				_AdsforCoinButton.SetActive(true);
 				EventLogger.Instance.LogEvent("add_coins_scoreview","classic","show");

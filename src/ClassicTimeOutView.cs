@@ -1,5 +1,5 @@
-using PRIROLIOUtil;
-using PRIROLIOCore;
+using BSKUtil;
+using BSKCore;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using PRIROLIOUtil;
+using BSKUtil;
 using DG.Tweening;
 using UnityEngine;
 

@@ -1,4 +1,4 @@
-using PRIROLIOCore;
+using BSKCore;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -62,11 +62,11 @@ public class CoinsAnimationView : MonoBehaviour
                             view.OnClickClose();
                         }
 
-                        PRIROLIOUtil.WindowUtil.CloseWindow(gameObject);
+                        BSKUtil.WindowUtil.CloseWindow(gameObject);
                     }).OnComplete(
                     ()=>
                     {
-                        PRIROLIOCore.Singleton<NotificationController>.Instance.SendNotification(44);
+                        Singleton<NotificationController>.Instance.SendNotification(44);
                     });
         }
     }

@@ -1,5 +1,5 @@
 using RenveVel;
-using PRIROLIOUtil;
+using BSKUtil;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,9 +15,9 @@ public class ConfirmView : MonoBehaviour
     void Start()
     {
         GameObject go = allObjects["BtnYes"];
-        PRIROLIOCore.UIEventListener.Get(go).onClick = OnClickYes;
+        BSKCore.UIEventListener.Get(go).onClick = OnClickYes;
         GameObject btnClose = allObjects["BtnClose"];
-        PRIROLIOCore.UIEventListener.Get(btnClose).onClick = OnClickClose;
+        BSKCore.UIEventListener.Get(btnClose).onClick = OnClickClose;
         Image img = allObjects["TeamLogo"].GetComponent<Image>();
         img.sprite = TeamManager.Instance.CurrentTeamSprite;
     }

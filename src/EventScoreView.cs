@@ -112,7 +112,7 @@ public class EventScoreView : BaseScoreView {
             // Views left unassigned in the scene skip the coin offer entirely rather than
             // throwing.
             var couldShow = _CoinView != null && _AdsforCoinButton != null && _CoinAdBtn != null;
-            if (couldShow && Singleton<CoinManager>.Instance.VideoTipStatus == CoinManager.TipStatus.CanShowFree)
+            if (couldShow && Singleton<CoinManager>.Instance.VideoTipStatus == VideoTipStatus.READY)
             {
                 _CoinView.SetActive(true);
                 _AdsforCoinButton.SetActive(true);

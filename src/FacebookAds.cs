@@ -1,6 +1,6 @@
 using System.Collections;
 using AudienceNetwork;
-using PRIROLIOCore;
+using BSKCore;
 using UnityEngine;
 
 public sealed class FacebookAds : AdBase

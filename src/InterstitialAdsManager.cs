@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections;
-using PRIROLIOCore;
+using BSKCore;
 using UnityEngine;
 public class IronSourceAds : AdBase
 {

@@ -8,7 +8,7 @@ public class Lighting : MonoBehaviour {
     // Use this for initialization
     void Start () {
         _Lighting = BSKUtil.WindowUtil.ShowThreeDWindow("Lightning_Animation", -1);
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener(Message.Count_Goal, Goal);
+        Singleton<NotificationController>.Instance.AddNotificationListener(Message.Count_Goal, Goal);
     }
 
     private void Goal(Notification notification) {
@@ -31,7 +31,7 @@ public class Lighting : MonoBehaviour {
     /// component.
     /// </summary>
     void OnDestroy() {
-        BSKCore.Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.Count_Goal, Goal);
+        Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.Count_Goal, Goal);
         StopAllCoroutines();
     }
 }

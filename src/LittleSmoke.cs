@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using PRIROLIOCore;
+using BSKCore;
 
 /// <summary>
 /// Named FSM state whose enter and exit hooks do nothing.

@@ -10,7 +10,7 @@ public class MeteorFlyCtrl : MonoBehaviour {
     // Use this for initialization
     void Start () {
         _MeteorFly = BSKUtil.WindowUtil.ShowThreeDWindow("MeteorFly", -1);
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener(Message.Count_Goal, Goal);
+        Singleton<NotificationController>.Instance.AddNotificationListener(Message.Count_Goal, Goal);
     }
 
     private void Goal(Notification notification) {
@@ -32,7 +32,7 @@ public class MeteorFlyCtrl : MonoBehaviour {
     /// Removes the goal listener, since the notification controller outlives this component.
     /// </summary>
     void OnDestroy() {
-        BSKCore.Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.Count_Goal, Goal);
+        Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.Count_Goal, Goal);
         StopAllCoroutines();
     }
 }

@@ -57,7 +57,7 @@ public class PVPWarmUpView : MonoBehaviour {
 
     void EndCountDown() {
         BSKUtil.WindowUtil.CloseWindow(this.gameObject);
-        BSKCore.Singleton<NotificationController>.Instance.SendNotification(Message.PlayStart);
+        Singleton<NotificationController>.Instance.SendNotification(Message.PlayStart);
         Singleton<SoundController>.Instance.StopEnvrionmentAudio();
     }
 }

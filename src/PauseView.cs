@@ -22,11 +22,11 @@ public class PauseView : MonoBehaviour {
     /// presses.
     /// </summary>
     void OnEnable() {
-        BSKCore.Singleton<BSKCore.NotificationController>.Instance.AddNotificationListener(BSKCore.Message.PressEscape, Escape);
+        Singleton<BSKCore.NotificationController>.Instance.AddNotificationListener(BSKCore.Message.PressEscape, Escape);
     }
 
     void OnDisable() {
-        BSKCore.Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.PressEscape, Escape);
+        Singleton<BSKCore.NotificationController>.Instance.RemoveEventListener(BSKCore.Message.PressEscape, Escape);
     }
 
     private void InitView() {
@@ -42,7 +42,7 @@ public class PauseView : MonoBehaviour {
     private void OnResumeGame(GameObject go) {
         Singleton<SoundController>.Instance.PlayButtonPress();
         BSKUtil.WindowUtil.CloseWindow(gameObject);
-        BSKCore.MonoSingleton<GameController>.Instance.ChangeStateToPlay();
+        MonoSingleton<GameController>.Instance.ChangeStateToPlay();
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class PauseView : MonoBehaviour {
     private void Escape(Notification notific) {
         if (notific.sender.gameObject.transform.childCount >= 1 && notific.sender.gameObject.transform.GetChild(notific.sender.gameObject.transform.childCount - 1).name == gameObject.name) {
             BSKUtil.WindowUtil.CloseWindow(gameObject);
-            BSKCore.MonoSingleton<GameController>.Instance.ChangeStateToPlay();
+            MonoSingleton<GameController>.Instance.ChangeStateToPlay();
         }
 
     }

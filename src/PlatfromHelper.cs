@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using RenveVel;
-using PRIROLIOCore;
+using BSKCore;
 using LitJson;
 using System;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using PRIROLIOUtil;
+using BSKUtil;
 
 public class RestoreBtn : MonoBehaviour {
 
@@ -7,7 +7,7 @@ public class RestoreBtn : MonoBehaviour {
     CanvasGroup rootCanvasGroup;
 
 	public void ShowLoading () {
-        dialog = PRIROLIOUtil.WindowUtil.ShowPopUpWindow("LoadingDialog", -1, false);
+        dialog = BSKUtil.WindowUtil.ShowPopUpWindow("LoadingDialog", -1, false);
         rootCanvasGroup = GameObject.Find("UIRoot").GetComponent<CanvasGroup>();
         if(rootCanvasGroup != null)
         {
@@ -23,7 +23,7 @@ public class RestoreBtn : MonoBehaviour {
     {
         if(dialog != null)
         {
-            PRIROLIOUtil.WindowUtil.CloseWindow(dialog);            
+            BSKUtil.WindowUtil.CloseWindow(dialog);            
         }
         if (rootCanvasGroup != null)
         {

@@ -1,4 +1,4 @@
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
 using System.Collections.Generic;
 using UnityEngine;

@@ -45,7 +45,7 @@ public class SkinUnlockView : BaseDialog
             base.OnClickConfirm();
             Singleton<BallSkinManager>.Instance.CurrentBallSkinName = BallSkinModel.Name;
             if (needNotify) {
-                BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
+                Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
             }
         }
         // The new-skin flag is cleared even if no model was set.
@@ -66,7 +66,7 @@ public class SkinUnlockView : BaseDialog
         if (BallSkinModel != null) {
             Singleton<BallSkinManager>.Instance.AddUnlockedSkinName(BallSkinModel.Name);
             if (needNotify) {
-                BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCKED);
+                Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCKED);
             }
         }
     }

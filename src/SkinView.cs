@@ -67,13 +67,13 @@ public class SkinView : MonoBehaviour
         // at least once before it is destroyed.
         exitGame = FindObjectOfType<ExitGame>().GetComponent<ExitGame>();
         exitGame.skinViewEnabled = true;
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.ESCAPE, Escape);
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, CheckUnlockBall);
+        Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.ESCAPE, Escape);
+        Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, CheckUnlockBall);
     }
     private void OnDisable()
     {
-        BSKCore.Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.ESCAPE, Escape);
-        BSKCore.Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, CheckUnlockBall);
+        Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.ESCAPE, Escape);
+        Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, CheckUnlockBall);
     }
     private void InitData()
     {
@@ -167,7 +167,7 @@ public class SkinView : MonoBehaviour
             double valueFloat = System.Convert.ToDouble(UserDataManager.Instance.UserConfig.mProducts[0].price.Substring(1));
             if (UserDataManager.Instance.UserConfig == null || !UserDataManager.Instance.UserConfig.IsLadyUser) {
                 Singleton<EventLogger>.Instance.IAP("AllSkin", valueFloat);
-                BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.RELOAD_DATA);
+                Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.RELOAD_DATA);
             }
             Singleton<EventLogger>.Instance.LogEvent("buy_all_skins", "action", "success");
             GetComponent<Animator>().SetTrigger("Bought");
@@ -250,7 +250,7 @@ public class SkinView : MonoBehaviour
     {
         Singleton<SoundController>.Instance.PlayButtonPress();
         Singleton<BallSkinManager>.Instance.CurrentBallSkinName = currentSelecedSkinName;
-        BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
+        Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
         Out();
     }
     private void Escape(Notification notific)
@@ -262,7 +262,7 @@ public class SkinView : MonoBehaviour
             == gameObject.name)
         {
             Singleton<BallSkinManager>.Instance.CurrentBallSkinName = currentSelecedSkinName;
-            BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
+            Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_CHANGED);
             Out();
         }
     }

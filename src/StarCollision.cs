@@ -18,7 +18,7 @@ public class StarCollision : MonoBehaviour {
             particle.Play();
 
             Singleton<SoundController>.Instance.PlayStar();
-            BSKCore.Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.COLLECT_STAR);
+            Singleton<NotificationController>.Instance.SendNotification((uint)NOTIFICATION_ENUM.COLLECT_STAR);
             Disappear();
         }
     }

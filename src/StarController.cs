@@ -18,14 +18,14 @@ public class StarController : MonoBehaviour {
 
     void OnEnable()
     {
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.CARDS_READY, CreateStar);
-        BSKCore.Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.STOP_CREATING_STAR, StopCreating);
+        Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.CARDS_READY, CreateStar);
+        Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.STOP_CREATING_STAR, StopCreating);
     }
 
     void OnDisable()
     {
-        BSKCore.Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.CARDS_READY, CreateStar);
-        BSKCore.Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.STOP_CREATING_STAR, StopCreating);
+        Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.CARDS_READY, CreateStar);
+        Singleton<NotificationController>.Instance.RemoveEventListener((uint)NOTIFICATION_ENUM.STOP_CREATING_STAR, StopCreating);
     }
 
     private Vector3 RandomStarPosition() {

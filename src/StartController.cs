@@ -11,7 +11,6 @@ using UnityEngine.Advertisements;
 using UnityEngine.UI;
 using BSKUtil;
 using RenveVel;
-using Utils;
 using BSKCore;
 
 public class StartController : MonoBehaviour
@@ -583,19 +582,19 @@ public class StartController : MonoBehaviour
 
         long unixDate = CommonDataManager.Instance.FirstEnterTime;
 
-        TimeSpan span = System.DateTime.Now - Utils.TimeUtils.ConvertUTCSecondToDateTime(unixDate);
+        TimeSpan span = System.DateTime.Now - TimeUtils.ConvertUTCSecondToDateTime(unixDate);
 
         // Truncated toward zero, so 47 hours counts as 1 day and fails the test.
         int days = (int)span.TotalDays;
 
         if (days >= 2 && CommonDataManager.Instance.DailyTotalPlayCount >= 2)
         {
-            int diffDay = Utils.TimeUtils.DiffDay(CommonDataManager.Instance.LastRatePopupTime, TimeUtils.ConvertDateTimeToUTC(DateTime.Now));
+            int diffDay = TimeUtils.DiffDay(CommonDataManager.Instance.LastRatePopupTime, TimeUtils.ConvertDateTimeToUTC(DateTime.Now));
             if (diffDay >= 2) // 冷却期
             {
                 // Stamped before showing, so the two-day cooldown starts even if the window is
                 // dismissed at once.
-                CommonDataManager.Instance.LastRatePopupTime = Utils.TimeUtils.GetCurrentUTSeconds();
+                CommonDataManager.Instance.LastRatePopupTime = TimeUtils.GetCurrentUTSeconds();
                 WindowUtil.ShowPopUpWindow("RateRewardView");
             }
         }

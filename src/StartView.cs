@@ -1,6 +1,6 @@
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
-using PRIROLIOUtil;
+using BSKUtil;
 using DG.Tweening;
 using System;
 using System.Collections;

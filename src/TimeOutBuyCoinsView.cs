@@ -59,10 +59,10 @@ public class TimeOutBuyCoinsView : MonoBehaviour
         _BackWards.onClick.RemoveAllListeners();
         _BackWards.onClick.AddListener(() =>
         {
-            PRIROLIOUtil.WindowUtil.CloseWindow(gameObject);
+            BSKUtil.WindowUtil.CloseWindow(gameObject);
             VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_Cancel);
             Singleton<SoundController>.Instance.PlayButtonPress();
-            PRIROLIOCore.Singleton<PRIROLIOCore.NotificationController>.Instance.SendNotification(45, Time.realtimeSinceStartup);
+            Singleton<BSKCore.NotificationController>.Instance.SendNotification(45, Time.realtimeSinceStartup);
             Time.timeScale = 0.015f;
             Time.fixedDeltaTime = Time.timeScale * 0.01f;
         });
@@ -124,7 +124,7 @@ public class TimeOutBuyCoinsView : MonoBehaviour
 
     public void Destroy()
     {
-        PRIROLIOUtil.WindowUtil.CloseWindow(gameObject);
+        BSKUtil.WindowUtil.CloseWindow(gameObject);
     }
     void Update()
     {

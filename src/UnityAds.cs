@@ -1,5 +1,5 @@
 using UnityEngine.Advertisements;
-using PRIROLIOCore;
+using BSKCore;
 using System.Collections;
 using UnityEngine;
 

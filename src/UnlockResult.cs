@@ -1,5 +1,5 @@
 using RenveVel;
-using PRIROLIOUtil;
+using BSKUtil;
 
 public class UnlockResult
 {

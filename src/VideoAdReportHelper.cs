@@ -1,4 +1,4 @@
-using PRIROLIOCore;
+using BSKCore;
 using RenveVel;
 using UnityEngine;
 public class VideoAdConst

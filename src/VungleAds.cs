@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
-using PRIROLIOCore;
+using BSKCore;
 using UnityEngine;
 public sealed class VungleAds : AdBase
 {

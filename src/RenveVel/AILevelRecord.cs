@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using PRIROLIOUtil;
+using BSKUtil;
 
 namespace RenveVel
 {

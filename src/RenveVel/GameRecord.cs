@@ -8,7 +8,7 @@ namespace RenveVel
         /// <summary>
         /// 游戏模式
         /// </summary>
-        public PRIROLIOGameModel GameMode { get; set; }
+        public BSKGameModel GameMode { get; set; }
         /// <summary>
         /// 游戏分数
         /// </summary>
@@ -23,7 +23,7 @@ namespace RenveVel
     {
         public AdventureGameRecord()
         {
-            this.GameMode = PRIROLIOGameModel.Adventure;
+            this.GameMode = BSKGameModel.Adventure;
         }
         public int LevelIndex { get; set; }
         public double AdventurePoint { get; set; }
@@ -75,7 +75,7 @@ namespace RenveVel
     {
         public ChanllengeGameRecord()
         {
-            this.GameMode = PRIROLIOGameModel.Challenge;
+            this.GameMode = BSKGameModel.Challenge;
         }
         public int LevelIndex { get; set; }
         public int AIScore { get; set; }
@@ -96,7 +96,7 @@ namespace RenveVel
     {
         public ClassicGameRecord()
         {
-            this.GameMode = PRIROLIOGameModel.Classic;
+            this.GameMode = BSKGameModel.Classic;
         }
     }
 
@@ -104,7 +104,7 @@ namespace RenveVel
     {
         public PvPGameRecord()
         {
-            this.GameMode = PRIROLIOGameModel.PvP;
+            this.GameMode = BSKGameModel.PvP;
         }
         public int AILevel { get; set; }
         public int AIScore { get; set; }
@@ -134,7 +134,7 @@ namespace RenveVel
     {
         public EventGameRecord()
         {
-            this.GameMode = PRIROLIOGameModel.Event;
+            this.GameMode = BSKGameModel.Event;
             this.GoalTimeSequence = new GoalTimeModel();
         }
 

@@ -1,4 +1,4 @@
-using PRIROLIOUtil;
+using BSKUtil;
 using UnityEngine;
 
 namespace RenveVel
@@ -6,15 +6,15 @@ namespace RenveVel
     public class UserDataManager : Singleton<UserDataManager>
     {
 
-        private PRIROLIOGameModel currentPattern;
-        public PRIROLIOGameModel CurrentPattern
+        private BSKGameModel currentPattern;
+        public BSKGameModel CurrentPattern
         {
             get
             {
                 // 0 is treated as unset and falls back to Classic.
                 if (currentPattern == 0)
                 {
-                    currentPattern = PRIROLIOGameModel.Classic;
+                    currentPattern = BSKGameModel.Classic;
                 }
                 return currentPattern;
             }
@@ -30,7 +30,7 @@ namespace RenveVel
         /// </summary>
         public void Init()
         {
-            currentPattern = PRIROLIOGameModel.Classic;
+            currentPattern = BSKGameModel.Classic;
             Singleton<BallSkinManager>.Instance.Init();
             TeamManager.Instance.Init();
             Singleton<BallParticlenManager>.Instance.Init();

@@ -1,0 +1,4 @@
+public static class AIConst
+{
+    public const string MSG_GOAL = "goal";
+}

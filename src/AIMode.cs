@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(menuName = "Config/AI Mode")]
+public class AIMode : ScriptableObject
+{
+    public int AIChallengeLevel;
+}

@@ -1,0 +1,7 @@
+namespace BSKGADT
+{
+}
+
+namespace BSKConfigModel
+{
+}

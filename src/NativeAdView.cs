@@ -1,0 +1,44 @@
+using BSKUtil;
+using SSNativeAdsManagerNameSpace;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Full pop-up for a native ad: shows its title, icon and cover where the view has them and
+/// registers the view's buttons as the ad's clickable area.
+/// </summary>
+public class NativeAdView : MonoBehaviour
+{
+    public Text titleLab;
+    public Image iconImg;
+    public Image coverImg;
+
+    public void LoadAd(SSReformedNativeAd nativeAd)
+    {
+        if (nativeAd == null)
+        {
+            return;
+        }
+        if (titleLab != null)
+        {
+            titleLab.text = nativeAd.title;
+        }
+        if (iconImg != null)
+        {
+            iconImg.sprite = nativeAd.iconImage;
+        }
+        if (coverImg != null)
+        {
+            coverImg.sprite = nativeAd.coverImage;
+        }
+        MonoSingleton<SSNativeAdsManager>.Instance.RegisterNativeAd(nativeAd, gameObject, gameObject.GetComponentsInChildren<Button>());
+    }
+
+    /// <summary>
+    /// Close button.
+    /// </summary>
+    public void OnClickClose()
+    {
+        WindowUtil.CloseWindow(gameObject);
+    }
+}
