@@ -78,8 +78,8 @@ public class Host
             case "quit":
                 return null;
             case "show":
-                lastScreen = ScreenLines();
-                return string.Join("\n", lastScreen) + "\n";
+                lastScreen = ScreenBlocks();
+                return string.Concat(lastScreen);
             case "tap":
                 Input.FeedMouseDown(0);
                 Engine.Step();
@@ -156,21 +156,36 @@ public class Host
         return null;
     }
 
-    /// <summary>The topmost active object of that name.</summary>
+    /// <summary>
+    /// The topmost active object of that name; "Parent/Name" picks the one under that parent.
+    /// </summary>
     private static GameObject FindActive(string name)
     {
+        string[] path = name.Split('/');
         GameObject found = null;
         foreach (GameObject root in SceneRoots())
         {
             foreach (Transform child in root.GetComponentsInChildren<Transform>())
             {
-                if (child.name == name && child.gameObject.activeInHierarchy)
+                if (child.gameObject.activeInHierarchy && EndsWith(child, path))
                 {
                     found = child.gameObject;
                 }
             }
         }
         return found;
+    }
+
+    private static bool EndsWith(Transform child, string[] path)
+    {
+        for (int i = path.Length - 1; i >= 0; i--, child = child.parent)
+        {
+            if (child == null || child.name != path[i])
+            {
+                return false;
+            }
+        }
+        return true;
     }
 
     private static IEnumerable<GameObject> SceneRoots()
@@ -185,10 +200,10 @@ public class Host
         }
     }
 
-    /// <summary>Each open window and the texts it shows.</summary>
-    public static List<string> ScreenLines()
+    /// <summary>Each open window with the texts it shows, one block a window.</summary>
+    public static List<string> ScreenBlocks()
     {
-        List<string> lines = new List<string>();
+        List<string> blocks = new List<string>();
         foreach (string rootName in WindowRoots)
         {
             GameObject root = GameObject.Find(rootName);
@@ -202,35 +217,38 @@ public class Host
                 {
                     continue;
                 }
-                lines.Add("[" + window.name + "]");
+                StringBuilder block = new StringBuilder("[" + window.name + "]\n");
                 foreach (Text text in window.gameObject.GetComponentsInChildren<Text>())
                 {
-                    if (text.gameObject.activeInHierarchy && !string.IsNullOrEmpty(text.text))
+                    if (!string.IsNullOrEmpty(text.text))
                     {
-                        lines.Add("  " + window.name + "/" + text.name + ": " + text.text.Replace("\n", " "));
+                        block.Append("  ").Append(text.name).Append(": ").Append(text.text.Replace("\n", " ")).Append('\n');
                     }
                 }
+                blocks.Add(block.ToString());
             }
         }
-        return lines;
+        return blocks;
     }
 
+    /// <summary>The windows that opened or changed since the last print, and those that closed.</summary>
     private string Changes()
     {
-        List<string> screen = ScreenLines();
+        List<string> screen = ScreenBlocks();
         StringBuilder output = new StringBuilder();
-        foreach (string line in lastScreen)
+        foreach (string block in lastScreen)
         {
-            if (line.StartsWith("[") && !screen.Contains(line))
+            string title = block.Substring(0, block.IndexOf('\n'));
+            if (!screen.Exists(b => b.StartsWith(title + "\n")))
             {
-                output.Append("closed ").Append(line).Append('\n');
+                output.Append("closed ").Append(title).Append('\n');
             }
         }
-        foreach (string line in screen)
+        foreach (string block in screen)
         {
-            if (!lastScreen.Contains(line))
+            if (!lastScreen.Contains(block))
             {
-                output.Append(line).Append('\n');
+                output.Append(block);
             }
         }
         lastScreen = screen;

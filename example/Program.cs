@@ -11,16 +11,17 @@ public static class Program
         Host host = new Host();
         host.Start();
         Console.Write(host.Execute("show"));
-        string line;
-        while ((line = Console.ReadLine()) != null)
+        while (true)
         {
-            string output = host.Execute(line);
+            Console.Write("> ");
+            Console.Out.Flush();
+            string line = Console.ReadLine();
+            string output = line == null ? null : host.Execute(line);
             if (output == null)
             {
                 break;
             }
             Console.Write(output);
-            Console.Out.Flush();
         }
     }
 }

@@ -34,14 +34,23 @@ public class AdventureDialog : MonoBehaviour
     }
 
     /// <summary>
-    /// Play button: makes this level the current one in adventure mode and closes the dialog.
+    /// Play button: counts the play, makes this level the current one in adventure mode, and
+    /// opens the game view in place of every window.
     /// </summary>
     public void OnClickPlay()
     {
         Singleton<SoundController>.Instance.PlayButtonPress();
+        int levelIndex = level.AdventureSetting.ID;
+        if (CommonDataManager.Instance.IsFirstPlayAdventureLevel(levelIndex))
+        {
+            EventLogger.Instance.LogEvent("adventure_first_play", "level", levelIndex.ToString());
+        }
+        CommonDataManager.Instance.AdventurePlayCount++;
+        CommonDataManager.Instance.DailyAdventureCount++;
         AdventureManager.Instance.CurrentLevel = level;
         UserDataManager.Instance.CurrentPattern = BSKGameModel.Adventure;
-        WindowUtil.CloseWindow(gameObject);
+        WindowUtil.CloseAllWindow();
+        WindowUtil.ShowNormalWindow("ClassicView");
     }
 
     /// <summary>

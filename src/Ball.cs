@@ -364,13 +364,13 @@ public class Ball : MonoBehaviour
                     _BallRigidbody2D.drag = (_BallRigidbody2D.velocity.magnitude * 2 / 5);
                     if (passedRing && passedNet)
                     {
+                        SetGoaled();
                         // A goal scored after the game counts as complete puts the state back to
                         // playing, which cancels the missed-shot check in Update.
                         if (MonoSingleton<GameController>.Instance.IsCompelete())
                         {
                             MonoSingleton<GameController>.Instance.ChangeStateToPlay();
                         }
-                        SetGoaled();
                     }
                 }
                 break;

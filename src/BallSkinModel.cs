@@ -66,19 +66,13 @@ public class BallSkinModel
     }
 
     /// <summary>
-    /// A skin already in the unlocked list (bought with coins, or unlocked before) is unlocked.
-    /// Otherwise a skin that can be had for its achievement is unlocked once the achievement's
-    /// progress reaches UnlockNum; a coins-only skin is not.
+    /// A skin that can be had for its achievement is unlocked once the achievement's progress
+    /// reaches UnlockNum; a coins-only skin never is.
     /// </summary>
     public bool IsUnlocked
     {
         get
         {
-            List<string> unlockedSkinNames = Singleton<BallSkinManager>.Instance.UnlockedSkinNameList;
-            if (unlockedSkinNames != null && unlockedSkinNames.Contains(Name))
-            {
-                return true;
-            }
             if (CoinUnlockType == COIN_ONLY)
             {
                 return false;

@@ -43,6 +43,7 @@ public abstract class BaseScoreView : MonoBehaviour {
         AddAction(CheckNewSkin);
         // Subclasses append or insert extra steps here before the queue starts.
         AfterCommonAction();
+        Singleton<FreeChestManager>.Instance.tryToShowFreeChestAfterGameOver();
         PerformNextAction();
     }
 

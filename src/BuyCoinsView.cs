@@ -126,7 +126,7 @@ public class BuyCoinsView : BaseDialog
     {
         try
         {
-            if (adResult == AdResult.AD_VIDEO_SUCCESS)
+            if (adResult == AdResult.AD_VIDEO_SUCCESS || adResult == AdResult.AD_Interstitial_SUCCESS)
             {
                 CoinManager.Instance.ConfirmUrgeVideoReward();
                 CoinsAnimationController.ShowCoinsAnimation(this.gameObject, CoinManager.Instance.UrgeVideoReward);

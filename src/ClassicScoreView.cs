@@ -141,6 +141,7 @@ public class ClassicScoreView : BaseScoreView
 
 	
 	void ReturnToMenu() {
+		FreeChestManager.Instance.didBackingHomeAfterFinishGame();
         BSKSceneManager.RestartMenuScene();
 		// Continues the queue after starting the menu scene load.
 		PerformNextAction ();

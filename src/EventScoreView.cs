@@ -161,6 +161,7 @@ public class EventScoreView : BaseScoreView {
     private void UploadEventData() {
         Singleton<EventManager>.Instance.UploadEventRecord(Singleton<EventManager>.Instance.CurrentEvent.event_id, EventScore,
             Singleton<EventManager>.Instance.CurrentGameRecord.GoalTimeSequence);
+        PerformNextAction();
     }
 
     /// <summary>

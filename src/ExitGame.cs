@@ -18,12 +18,6 @@ public class ExitGame : MonoBehaviour
     /// </summary>
     public bool skinViewEnabled;
 
-    /// <summary>
-    /// Set once the exit interstitial was asked for. A show that fails never answers, so the next
-    /// back key then quits at once.
-    /// </summary>
-    private bool isQuitting;
-
     void Update()
     {
         if (!Input.GetKeyDown(KeyCode.Escape))
@@ -61,9 +55,8 @@ public class ExitGame : MonoBehaviour
 
     private void QuitGame()
     {
-        if (!isQuitting && CommonDataManager.Instance.ShowExitGameInterAds && Singleton<InterstitialAdsManager>.Instance.IsCanShow())
+        if (CommonDataManager.Instance.ShowExitGameInterAds && Singleton<InterstitialAdsManager>.Instance.IsCanShow())
         {
-            isQuitting = true;
             Singleton<InterstitialAdsManager>.Instance.ShowAd("exit", OnExitAdResult);
         }
         else

@@ -16,12 +16,11 @@ public class FreeChestManager : Singleton<FreeChestManager>
 
     private bool enable;
     /// <summary>
-    /// Despite its name, this sets enable to false. enable starts as false and nothing shown sets
-    /// it to true, so both should-show checks always return false.
+    /// Turns the free chest on (remote free_chest.enable).
     /// </summary>
     public void enableFreeChest()
     {
-        enable = false;
+        enable = true;
     }
 
     public bool shouldShowFreeChestAfterGameOver()
@@ -143,17 +142,13 @@ public class FreeChestManager : Singleton<FreeChestManager>
     private bool showBeforeInThisSession = false;
 
     /// <summary>
-    /// hasRegister is set only in the else branch, which never runs while it is false, so the
-    /// listener is added again on every showFreeChest.
+    /// Registers the finished-chest listener once.
     /// </summary>
     private void registerNotification()
     {
         if (!hasRegisterFreeChestFinishedNotification)
         {
             NotificationController.Instance.AddNotificationListener(NotificationFinishedFreeChest, didFinishedFreeChest);
-        }
-        else
-        {
             hasRegisterFreeChestFinishedNotification = true;
         }
     }

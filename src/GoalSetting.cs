@@ -39,6 +39,7 @@ public class GoalSetting : ScriptableObject
     {
         goalState = new GoalState();
         goalTimeModel = new GoalTimeModel();
+        ReSetData();
     }
 
     void Reset()
@@ -54,7 +55,7 @@ public class GoalSetting : ScriptableObject
     public void OnGoal(Ball ball)
     {
         goalState.collideCount = ball.collideCount;
-        goalState.maxHeight = Math.Max(goalState.maxHeight, RealBallHeight(ball.maxHeight));
+        goalState.maxHeight = RealBallHeight(ball.maxHeight);
         goalState.CleanCount = Singleton<ScoreController>.Instance.CleanCount;
         CaculateGoalStatus();
 

@@ -147,6 +147,7 @@ public class PVPScoreView : BaseScoreView
             AILevel = aiMode.AIChallengeLevel,
             AIScore = ours
         });
+		AILevelRecord.Instance.UpdateAILevelRecord(aiMode.AIChallengeLevel, ours > theirs ? AI_WIN : AI_FAIL);
 
 		UIEventListener.Get(_OkBtn.gameObject).onClick = NoAdClick;
     }
@@ -179,6 +180,7 @@ public class PVPScoreView : BaseScoreView
             return;
         }
         Destoried = true;
+        FreeChestManager.Instance.didBackingHomeAfterFinishGame();
         BSKSceneManager.LoadMenuScene();
         WindowUtil.CloseWindow(gameObject);
     }

@@ -132,6 +132,11 @@ public class RemoteConfig
                 products[] _coin_interval = JsonMapper.ToObject<products[]>(coin_product);
                 result.mCoinProduct = _coin_interval[0];
             }
+            if (JsonDataContainsKey(jsonFromJson["remote_config"]["iap_config"], "noad_product"))
+            {
+                string noad_product = jsonFromJson["remote_config"]["iap_config"]["noad_product"].ToJson();
+                result.mNoAdProducts = JsonMapper.ToObject<products[]>(noad_product);
+            }
             if (JsonDataContainsKey(jsonFromJson["remote_config"], "ads_display_config"))
             {
                 //广告展示列表

@@ -357,6 +357,10 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
         if (mSender != null)
         {
             Singleton<EventLogger>.Instance.LogEvent("play_video_platform_result", "PLATFORM", string.Format("Show_{0}_{1}", name, placementId));//dashboard av_platform_result
+            if (pResult == AdResult.AD_VIDEO_SUCCESS)
+            {
+                Singleton<FreeChestManager>.Instance.didFinishWatchingVideo();
+            }
             mSender(pResult, name);
             mSender = null;
         }

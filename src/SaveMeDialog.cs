@@ -240,6 +240,7 @@ public class SaveMeDialog : MonoBehaviour {
 				ClickContinue (null);
 				return;
 			}
+			SoundController.Instance.PlayTimeOutCountDown ();
 
 			// The pause offset is the time the buy-coins view stayed open. Example: opened at 10s
 			// and closed at 14s gives 4s, which is subtracted so that time does not count down.

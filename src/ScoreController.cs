@@ -20,9 +20,6 @@ public class ScoreController : Singleton<ScoreController>
     /// </summary>
     private List<int> goalBounsState;
 
-    private int currentScore;
-    private int opponentScore;
-
     public int CleanCount
     {
         get {  return playerGoalSetting.CleanCount; }
@@ -40,7 +37,7 @@ public class ScoreController : Singleton<ScoreController>
 
     public bool IsWin
     {
-        get { return currentScore > opponentScore; }
+        get { return CurrentScore > OpponentScore; }
     }
 
     /// <summary>

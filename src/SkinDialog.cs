@@ -191,6 +191,18 @@ public class SkinDialog : BaseDialog {
 
     }
 
+    public void OnClickTry()
+    {
+        if (RewardAdsManager.Instance.IsCanShow())
+        {
+            RewardAdsManager.Instance.ShowAd("tryskin", AdCallBack);
+        }
+        else if (InterstitialAdsManager.Instance.IsCanShow())
+        {
+            InterstitialAdsManager.Instance.ShowAd("tryskin", AdCallBack);
+        }
+    }
+
     private void AdCallBack(AdResult adResult, string name)
     {
         if (adResult == AdResult.AD_VIDEO_SUCCESS)

@@ -83,7 +83,8 @@ public class SkinView : MonoBehaviour
         hookImgDic = new Dictionary<string, GameObject>();
         skinItemDic = new Dictionary<string, GameObject>();
         skinDic = Singleton<BallSkinManager>.Instance.BallSkinSpriteDic;
-        currentSelecedSkinName = Singleton<BallSkinManager>.Instance.CurrentBallSkinName;
+        // The saved skin: BallSkinManager's would be a skin tried for one round, still locked.
+        currentSelecedSkinName = Singleton<CommonDataManager>.Instance.CurrentBallSkinName;
 
     }
     

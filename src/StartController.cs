@@ -87,6 +87,7 @@ public class StartController : MonoBehaviour
         LoadEvent();
 
         CheckAdventure();
+        FreeChestManager.Instance.tryToShowFreeChestWhenBackingHome();
     }
 
     /// <summary>
@@ -343,6 +344,11 @@ public class StartController : MonoBehaviour
             if (isPvpLocked.Unlocked)
             {
                 StartView.ShowPvpBtn();
+                if (!CommonDataManager.Instance.PvPUnLocked)
+                {
+                    // First time met: the next mode chosen is logged as the first after the unlock.
+                    CommonDataManager.Instance.PvPUnLocked = CommonDataManager.Instance.FirstChooseAfterUnlock = true;
+                }
             }
             else
             {
@@ -513,8 +519,9 @@ public class StartController : MonoBehaviour
             StartView.ShowEvent(e);
         }
 
-        // LoadEvent also runs on every login, so this handler can be subscribed more than once and
-        // fire once per subscription.
+        // LoadEvent also runs on every login, so the handler is taken off first to stay subscribed
+        // once.
+        EventManager.Instance.OnEventLoaded -= OnEventLoaded;
         EventManager.Instance.OnEventLoaded += OnEventLoaded;
         EventManager.Instance.FetchEventInfo();
     }

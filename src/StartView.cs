@@ -261,6 +261,12 @@ public class StartView : MonoBehaviour
         _SettingImg.color = !isSettingAllImpresstion ? ActiveColor : UnactiveColor;
         SettingItemAnimation( _VibrateToggle.transform, _VibrateImg ,1, isSettingAllImpresstion);
         SettingItemAnimation(_FeedbackToggle.transform, _FeedbackImg, 2, isSettingAllImpresstion);
+
+        // In debug builds the settings button also opens the AI level screen.
+        if (AppConfig.Debug)
+        {
+            WindowUtil.ShowPopUpWindow("SettingView", -1, true);
+        }
     }
 
     private void SettingItemAnimation(Transform transform, Image icon,int index, bool show)

@@ -76,6 +76,7 @@ namespace Controller
 
         void Start()
         {
+            InitView();
             StartGame();
         }
 

@@ -108,9 +108,9 @@ namespace RenveVel
             if (gameRecord != null)
             {
                 GameRecordManager.Instance.SaveAdventureGameRecord(gameRecord);
-                // Only the dictionary entry is replaced. The AdventureLevel built in Init still
-                // holds its old GameRecord.
+                // The level built in Init holds the new record too, so NeedShowFailDialog reads it.
                 adventureGameRecords[gameRecord.LevelIndex] = gameRecord;
+                adventureLevels[gameRecord.LevelIndex].GameRecord = gameRecord;
             }
 
         }

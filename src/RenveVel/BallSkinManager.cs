@@ -468,9 +468,9 @@ namespace RenveVel
 			List<BallSkinModel> ballSkinModels = skinUnlcokConditionDic [key];
 			List<BallSkinModel> unlockedModels = new List<BallSkinModel>();
 			foreach (var model in ballSkinModels) {
-				// A skin already queued as new is skipped. Unlocked skins are removed after the
-				// loop, so the list is not changed while it is being read.
-				if (model.IsUnlocked && !newUnlockedSkins.Contains(model)) {
+				// A skin already unlocked (queued, bought or won) is skipped. Unlocked skins are
+				// removed after the loop, so the list is not changed while it is being read.
+				if (model.IsUnlocked && !unlockedSkinNameList.Contains(model.Name)) {
 					newUnlockedSkins.Add (model);
 
 					AddUnlockedSkinName (model.Name);

@@ -250,6 +250,7 @@ namespace RenveVel
             EveryFirstClick = true;
             EveryOpenGame = true;
             EveryShowAds = true;
+            EveryOpenGameAds = true;
             EveryPlayCount = 0;
             EveryAdPlay = 0;
             // Stored in seconds as a string through the long setter, and read back through the
@@ -1247,7 +1248,7 @@ namespace RenveVel
         {
             get
             {
-                // Reads true until set. Unlike EveryShowAds, ResetEveryData does not reset it.
+                // Per-run flag; ResetEveryData sets it back to true each launch.
                 return GetValue(KEY_EVERY_SHOW_OPEN_ADS, true);
             }
             set
@@ -1411,10 +1412,9 @@ namespace RenveVel
         {
             get
             {
-                // As with the run-start timestamp, a missing value reads as the current time.
-                // Before any video has played, the time since the last video therefore comes out
-                // as zero, not as a large gap.
-                string _timestamp = GetValue(KEY_VIDEO_TIMESTAMP, TimeUtils.GetCurrentUTSeconds().ToString());
+                // A missing value reads as 0, so before any video has played the cooldown since
+                // the last video has long passed.
+                string _timestamp = GetValue(KEY_VIDEO_TIMESTAMP, "0");
                 // The same 32-bit parse applies here. The setter writes value.ToString() of a
                 // long, and anything outside int range makes this read throw.
                 return Convert.ToInt32(_timestamp);

@@ -432,19 +432,21 @@ namespace UnityEngine
             return null;
         }
 
-        // Calls a method with no parameters by name on an object (any visibility, any base class).
-        internal static void CallByName(object target, string method)
+        // Calls a method by name on an object (any visibility, any base class): with no parameters, or with one
+        // GameObject parameter when argument is given.
+        internal static void CallByName(object target, string method, GameObject argument = null)
         {
+            Type[] types = (object)argument == null ? Type.EmptyTypes : new[] { typeof(GameObject) };
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
-                MethodInfo m = t.GetMethod(method, AnyInstance, null, Type.EmptyTypes, null);
+                MethodInfo m = t.GetMethod(method, AnyInstance, null, types, null);
                 if (m != null)
                 {
-                    m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, null, null);
+                    m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, (object)argument == null ? null : new object[] { argument }, null);
                     return;
                 }
             }
-            Warn("No method " + target.GetType().Name + "." + method + "()");
+            Warn("No method " + target.GetType().Name + "." + method + ((object)argument == null ? "()" : "(GameObject)"));
         }
 
         // ---- the frame ----

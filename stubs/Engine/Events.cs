@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction and UnityEvent. A UnityEvent holds persistent calls
-// (bound in view files: a method with no arguments on a component of an object) and runtime listeners;
+// (bound in view files: a method on a component of an object, with no arguments or one GameObject argument)
+// and runtime listeners;
 // Invoke calls the persistent ones first, then the runtime ones.
 using System.Collections.Generic;
 
@@ -14,6 +15,7 @@ namespace UnityEngine.Events
             internal GameObject target;
             internal string component;
             internal string method;
+            internal GameObject argument;
         }
 
         private readonly List<PersistentCall> m_Persistent = new List<PersistentCall>();
@@ -52,7 +54,7 @@ namespace UnityEngine.Events
                     Engine.Warn("UnityEvent: no component " + call.component + " on " + call.target.name);
                     continue;
                 }
-                Engine.CallByName(c, call.method);
+                Engine.CallByName(c, call.method, call.argument);
             }
             foreach (UnityAction action in m_Runtime.ToArray())
             {
@@ -60,10 +62,11 @@ namespace UnityEngine.Events
             }
         }
 
-        // componentType: short or full class name of a component on target; method: no parameters.
-        internal void AddPersistentCall(GameObject target, string componentType, string method)
+        // componentType: short or full class name of a component on target; method: no parameters, or one
+        // GameObject parameter given argument.
+        internal void AddPersistentCall(GameObject target, string componentType, string method, GameObject argument = null)
         {
-            m_Persistent.Add(new PersistentCall { target = target, component = componentType, method = method });
+            m_Persistent.Add(new PersistentCall { target = target, component = componentType, method = method, argument = argument });
         }
 
         // A new event of the same class with the persistent calls, their targets mapped through map (for
@@ -75,7 +78,8 @@ namespace UnityEngine.Events
             {
                 object mapped;
                 GameObject target = map.TryGetValue(call.target, out mapped) ? (GameObject)mapped : call.target;
-                copy.AddPersistentCall(target, call.component, call.method);
+                GameObject argument = (object)call.argument != null && map.TryGetValue(call.argument, out mapped) ? (GameObject)mapped : call.argument;
+                copy.AddPersistentCall(target, call.component, call.method, argument);
             }
             return copy;
         }

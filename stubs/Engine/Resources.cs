@@ -33,7 +33,8 @@
 //     type (a Component type loads a prefab and takes that component of its root).
 //   - A UnityEvent field (Button.onClick) takes an array of persistent calls "@path Component.Method": on
 //     Invoke, the method (no parameters) of that component (short or full class name) of the object at path
-//     is called; on an instantiated copy, the copy's object.
+//     is called; on an instantiated copy, the copy's object. "@path Component.Method(@argpath)" calls a
+//     method taking one GameObject with the object at argpath (Unity's object argument).
 // ScriptableObject assets set their fields by the same rules ("@" references do not apply).
 // Errors (unknown type, field, path, bad JSON) are printed to stderr as one line each.
 using System;
@@ -455,10 +456,17 @@ namespace UnityEngine
             return false;
         }
 
-        // "@path Component.Method"
+        // "@path Component.Method" or "@path Component.Method(@argpath)"
         private static void AddPersistentCall(UnityEvent e, string call, Context ctx)
         {
             call = call.Trim();
+            GameObject argument = null;
+            int open = call.IndexOf("(@", StringComparison.Ordinal);
+            if (open >= 0 && call.EndsWith(")", StringComparison.Ordinal))
+            {
+                argument = FindInPrefab(call.Substring(open + 2, call.Length - open - 3).Trim(), ctx);
+                call = call.Substring(0, open);
+            }
             int space = call.LastIndexOf(' ');
             int dot = call.LastIndexOf('.');
             if (!call.StartsWith("@") || space < 0 || dot < space)
@@ -466,7 +474,7 @@ namespace UnityEngine
                 throw new FormatException("persistent call \"" + call + "\" is not \"@path Component.Method\"");
             }
             GameObject target = FindInPrefab(call.Substring(1, space - 1).Trim(), ctx);
-            e.AddPersistentCall(target, call.Substring(space + 1, dot - space - 1), call.Substring(dot + 1));
+            e.AddPersistentCall(target, call.Substring(space + 1, dot - space - 1), call.Substring(dot + 1), argument);
         }
 
         private static GameObject FindInPrefab(string path, Context ctx)

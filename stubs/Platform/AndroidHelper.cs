@@ -33,9 +33,10 @@ public class AndroidHelper : IHelperBase
     {
     }
 
+    // The answer comes a moment later, as the native sign-up's network reply does (after the first window opens).
     public void signUp()
     {
-        Engine.Post(() =>
+        Engine.Schedule(0.5f, () =>
         {
             TextAsset document = Resources.Load(RemoteConfigPath) as TextAsset;
             if (document == null)

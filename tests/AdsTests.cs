@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using RenveVel;
+using UnityEngine;
+using Xunit;
+
+public class AdsTests
+{
+    /// <summary>
+    /// A network whose readiness the test sets; it keeps the result callback of its last show.
+    /// </summary>
+    private sealed class FakeAd : AdBase
+    {
+        public bool Ready;
+        public int Shows;
+        public HandleResult Result;
+
+        public FakeAd(string placementId, int plays, bool ready)
+        {
+            PlacementId = placementId;
+            PlayCount = plays;
+            Ready = ready;
+        }
+
+        public override AdId GetId()
+        {
+            return AdId.UNITY_VIDEO;
+        }
+
+        public override string GetName()
+        {
+            return PlacementId;
+        }
+
+        public override void Init()
+        {
+        }
+
+        public override AdResultReason CanShow()
+        {
+            return Ready ? AdResultReason.eReady : AdResultReason.eIsloading;
+        }
+
+        public override void ShowAds(HandleResult result, OnAdStarted onAdStarted = null)
+        {
+            Shows++;
+            Result = result;
+        }
+    }
+
+    private static void FreshData()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("ads-test").FullName);
+        Engine.Reset();
+    }
+
+    /// <summary>
+    /// A manager initialised with no networks from the config, then given the fakes in this order.
+    /// </summary>
+    private static RewardAdsManager ManagerWith(params FakeAd[] ads)
+    {
+        FreshData();
+        CommonDataManager.Instance.VideoSDKConfig = "[]";
+        RewardAdsManager manager = new RewardAdsManager();
+        manager.Init(null);
+        typeof(RewardAdsManager).GetField("rewardAdList", BindingFlags.NonPublic | BindingFlags.Instance)
+            .SetValue(manager, new List<AdBase>(ads));
+        foreach (FakeAd ad in ads)
+        {
+            manager.AddReadyAd(ad);
+        }
+        return manager;
+    }
+
+    /// <summary>
+    /// Throws and lets the round clock run out until SaveMeDialog opens (the ball may need to miss).
+    /// </summary>
+    private static string RunOut(HostSession game)
+    {
+        game.Send("tap");
+        for (int second = 0; second < 12; second++)
+        {
+            if (game.Send("wait 1").Contains("[SaveMeDialog]"))
+            {
+                return game.Show();
+            }
+        }
+        game.Send("shot miss");
+        game.Send("wait 1");
+        return game.Show();
+    }
+
+    [Fact]
+    public void SaveMeWithTooFewCoinsRevivesByVideoUntilTheVideoCapThenAsksForCoins()
+    {
+        using (HostSession game = new HostSession())
+        {
+            game.Send("click BtnTeam");
+            game.Send("click BtnChoose");
+            game.Send("click BtnYes");
+            game.Send("click BtnStart");
+            game.Send("wait 1");
+            for (int revive = 0; revive < 2; revive++)
+            {
+                Assert.Contains("  Video: WATCH VIDEO", RunOut(game));
+                game.Send("click BtnRevive");
+                Assert.Contains("closed [SaveMeDialog]", game.Send("wait 2"));
+                string screen = game.Show();
+                Assert.Contains("[ClassicView]", screen);
+                Assert.DoesNotContain("ClassicScoreView", screen);
+            }
+
+            // Two video revives used up reborn_video_limit: the revive now costs coins.
+            string last = RunOut(game);
+            Assert.Contains("  CoinText: 20", last);
+            Assert.DoesNotContain("WATCH VIDEO", last);
+        }
+    }
+
+    [Fact]
+    public void FirstReadyNetworkUnderItsCapIsChosen()
+    {
+        FakeAd capped = new FakeAd("capped", 0, true);
+        FakeAd loading = new FakeAd("loading", 3, false);
+        FakeAd first = new FakeAd("first", 3, true);
+        FakeAd second = new FakeAd("second", 3, true);
+        RewardAdsManager manager = ManagerWith(capped, loading, first, second);
+
+        manager.ShowAd("test", (result, name) => { });
+
+        Assert.Equal(new[] { 0, 0, 1, 0 }, new[] { capped.Shows, loading.Shows, first.Shows, second.Shows });
+    }
+
+    [Fact]
+    public void CappedNetworkIsUsedInTheForcedPassWhenNoOtherIsReady()
+    {
+        FakeAd loading = new FakeAd("loading", 3, false);
+        FakeAd capped = new FakeAd("capped", 0, true);
+        RewardAdsManager manager = ManagerWith(loading, capped);
+
+        manager.ShowAd("test", (result, name) => { });
+
+        Assert.Equal(0, loading.Shows);
+        Assert.Equal(1, capped.Shows);
+    }
+
+    [Fact]
+    public void ResultReachesTheCallerOnce()
+    {
+        FakeAd ad = new FakeAd("only", 3, true);
+        RewardAdsManager manager = ManagerWith(ad);
+        List<AdResult> answers = new List<AdResult>();
+
+        manager.ShowAd("test", (result, name) => answers.Add(result));
+        ad.Result(AdResult.AD_VIDEO_SUCCESS, ad.GetName(), ad.PlacementId);
+        ad.Result(AdResult.AD_VIDEO_SUCCESS, ad.GetName(), ad.PlacementId);
+
+        Assert.Equal(new[] { AdResult.AD_VIDEO_SUCCESS }, answers);
+    }
+
+    [Fact]
+    public void CannotShowWhileAShowIsRunning()
+    {
+        FakeAd first = new FakeAd("first", 3, true);
+        FakeAd second = new FakeAd("second", 3, true);
+        RewardAdsManager manager = ManagerWith(first, second);
+
+        manager.ShowAd("test", (result, name) => { });
+        bool whileShowing = manager.IsCanShow();
+        first.Result(AdResult.AD_VIDEO_CANCEL, first.GetName(), first.PlacementId);
+
+        Assert.False(whileShowing);
+        Assert.True(manager.IsCanShow());
+    }
+
+    [Fact]
+    public void AdsConfigSkipsDisabledEntriesAndFollowsOrder()
+    {
+        FreshData();
+        CommonDataManager.Instance.VideoSDKConfig =
+            "[{\"name\":\"vungle\",\"placement_id\":\"vp:vapp\",\"order\":3,\"enable\":true,\"need_reload\":true},"
+            + "{\"name\":\"unity\",\"placement_id\":\"1234567\",\"order\":1,\"enable\":false,\"need_reload\":true},"
+            + "{\"name\":\"admob\",\"placement_id\":\"admob-unit\",\"order\":2,\"enable\":true,\"need_reload\":true}]";
+        AdsConfig config = new AdsConfig();
+
+        List<AdBase> ads = config.GetList();
+
+        Assert.Equal(new[] { typeof(AdmobAds), typeof(VungleAds) }, ads.Select(ad => ad.GetType()));
+        Assert.True(config.GetPlacementCount("admob-unit") > 0);
+        Assert.Equal(0, config.GetPlacementCount("1234567"));
+    }
+}
