@@ -76,6 +76,8 @@ public class Host
         switch (words[0])
         {
             case "quit":
+                // Unity writes the player's preferences when the application quits.
+                PlayerPrefs.Save();
                 return null;
             case "show":
                 lastScreen = ScreenBlocks();
@@ -85,6 +87,8 @@ public class Host
                 Engine.Step();
                 break;
             case "click":
+                // A window opened last frame starts before it takes a touch, as in Unity.
+                Engine.Step();
                 GameObject target = FindActive(argument);
                 if (target == null)
                 {

@@ -125,7 +125,7 @@ public class SaveMeDialog : MonoBehaviour {
 	/// destroys this dialog and the shoot view.
 	/// </summary>
 	private void ShowScoreView() {
-		WindowUtil.ShowPopUpWindow ("ClassicScoreView");
+		WindowUtil.ShowPopUpWindow (UserDataManager.Instance.CurrentPattern == BSKGameModel.Event ? "EventScoreView" : "ClassicScoreView");
 		NotificationController.Instance.SendNotification(NotificationName.GAME_OVER);
 		Destroy (gameObject);
 		Destroy (_ShootView);

@@ -14,6 +14,11 @@ public class PvPTests
         Engine.Reset();
     }
 
+    private static List<AILevelRecord> SavedAILevels()
+    {
+        return LitJson.JsonMapper.ToObject<List<AILevelRecord>>(PlayerPrefs.GetString("ai_record"));
+    }
+
     [Fact]
     public void UnlockedPlayerPlaysATimedMatchAndReadsTheSavedResult()
     {
@@ -34,18 +39,24 @@ public class PvPTests
             game.Send("shot in");
             Assert.DoesNotContain("[PVPScoreView]", game.Send("wait 58"));
             result = game.Send("wait 2.5");
+            // After the 3-second wait the reward rotation starts (a chest).
+            Assert.Contains("[BigWinView]", game.Send("wait 3.5"));
         }
 
         Engine.Reset();
         PvPGameRecord record = GameRecordManager.Instance.LoadPvPGameRecord().Single();
         Assert.Equal(2, record.PlayScore);
         Assert.Equal(1, record.AILevel);
+        Assert.True(record.AIScore > 0);
         Assert.Contains("Result_Theirs: <color=#ff7f44>" + record.AIScore + "</color>", result);
         Assert.Contains("Result_Ours: <color=#00C1EA>" + record.PlayScore + "</color>", result);
         Assert.Contains(record.Result == GameResult.Win ? "WinView: YOU WIN!" : record.Result == GameResult.Lost ? "LoseView: YOU LOSE" : "DrawView: DRAW", result);
         Assert.True(CommonDataManager.Instance.PvPUnLocked);
         Assert.Equal(1, CommonDataManager.Instance.PvPPlayCount);
         Assert.Equal(4, CommonDataManager.Instance.TotalPlayCount);
+        AILevelRecord level = SavedAILevels()[0];
+        Assert.Equal(record.Result == GameResult.Lost ? 1 : 0, level.winCount);
+        Assert.Equal(1, level.winCount + level.failCount);
     }
 
     [Fact]
@@ -67,7 +78,7 @@ public class PvPTests
         AILevelRecord.Instance.UpdateAILevelRecord(3, 2);
         AILevelRecord.Instance.Init();
 
-        List<AILevelRecord> levels = LitJson.JsonMapper.ToObject<List<AILevelRecord>>(PlayerPrefs.GetString("ai_record"));
+        List<AILevelRecord> levels = SavedAILevels();
         Assert.Equal(10, levels.Count);
         Assert.Equal(3, levels[2].aiLevel);
         Assert.Equal(2, levels[2].winCount);

@@ -83,6 +83,21 @@ public class SettingsTests
     }
 
     [Fact]
+    public void VibrateToggleVibratesOnlyWhenSwitchedOn()
+    {
+        StartScreen(TimeUtils.GetCurrentUTSeconds(), 0, 1f);
+        Engine.Click(GameObject.Find("BtnSetting"));
+        Engine.Run(0.5f);
+        GameObject vibrate = GameObject.Find("BtnVibrate");
+        Engine.Click(vibrate);
+        Assert.False(CommonDataManager.Instance.GameVibrate);
+        Assert.Equal(0, Handheld.VibrateCount);
+        Engine.Click(vibrate);
+        Assert.True(CommonDataManager.Instance.GameVibrate);
+        Assert.Equal(1, Handheld.VibrateCount);
+    }
+
+    [Fact]
     public void NoAdsPurchaseAnsweredUnpaidGrantsNothing()
     {
         StartScreen(TimeUtils.GetCurrentUTSeconds(), 0, 1f);
