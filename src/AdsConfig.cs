@@ -1,14 +1,18 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using LitJson;
 using RenveVel;
+using UnityEngine;
 
 /// <summary>
 /// Rewarded video networks, built from CommonDataManager.VideoSDKConfig (remote "video_config"),
-/// or from the bundled Resources text "Configs/video_config" when nothing is stored.
+/// or from the bundled Resources text "Configs/video_config" when nothing is stored. The list is a
+/// JSON array of entries shaped as RemoteConfig.VideoAds: {"name", "placement_id", "order",
+/// "enable", "need_reload"}.
 /// </summary>
 public class AdsConfig
 {
-    private const string DEFAULT_CONFIG_PATH = "Configs/video_config";
-
     /// <summary>
     /// The config entries carry no cap, so every network may show this many times per session.
     /// </summary>
@@ -29,20 +33,30 @@ public class AdsConfig
         }
     }
 
+    protected virtual string StoredConfig
+    {
+        get { return CommonDataManager.Instance.VideoSDKConfig; }
+    }
+
+    protected virtual string DefaultConfigPath
+    {
+        get { return "Configs/video_config"; }
+    }
+
     /// <summary>
-    /// One adapter per enabled entry, in "order" order. Entries with an unknown name are skipped.
+    /// One adapter per enabled entry, in "order" order (entries with the same order keep their
+    /// place). Entries with an unknown name are skipped.
     /// </summary>
     public List<AdBase> GetList()
     {
         placements.Clear();
         List<AdBase> ads = new List<AdBase>();
-        var entries = AdConfigReader.ReadEnabledEntries(CommonDataManager.Instance.VideoSDKConfig, DEFAULT_CONFIG_PATH);
-        foreach (var entry in entries)
+        foreach (var entry in ReadEntries().Where(entry => entry != null && entry.enable).OrderBy(entry => entry.order))
         {
-            AdBase ad = CreateAd(entry.name);
+            AdBase ad = CreateAd((entry.name ?? string.Empty).ToLowerInvariant());
             if (ad == null)
             {
-                Logger.I("AdsConfig unknown video ad network: " + entry.name);
+                Logger.I(GetType().Name + " unknown ad network: " + entry.name);
                 continue;
             }
             PlacementConfig placement = new PlacementConfig(entry.placement_id, PLAY_COUNT);
@@ -53,18 +67,30 @@ public class AdsConfig
         return ads;
     }
 
+    /// <summary>
+    /// The play cap of a placement. The managers pass the adapter's PlacementId, which for the
+    /// "placement:appid" networks is only the part before the ':', so both forms match.
+    /// Unknown placements have no plays.
+    /// </summary>
     public int GetPlacementCount(string placementId)
     {
-        return AdConfigReader.CountOf(placements, placementId);
+        foreach (PlacementConfig placement in placements)
+        {
+            if (placement.PlacementId == placementId || placement.PlacementId.Split(':')[0] == placementId)
+            {
+                return placement.Count;
+            }
+        }
+        return 0;
     }
 
     /// <summary>
-    /// Network names (case-insensitive): "admob", "applovin", "chartboost", "facebook",
-    /// "ironsource", "unity", "vungle".
+    /// Network names (lower case): "admob", "applovin", "chartboost", "facebook", "ironsource",
+    /// "unity", "vungle".
     /// </summary>
-    private static AdBase CreateAd(string name)
+    protected virtual AdBase CreateAd(string name)
     {
-        switch ((name ?? string.Empty).ToLowerInvariant())
+        switch (name)
         {
             case "admob":
                 return new AdmobAds();
@@ -83,5 +109,41 @@ public class AdsConfig
             default:
                 return null;
         }
+    }
+
+    /// <summary>
+    /// The stored remote list when it is set; when it is empty or not a list, the bundled one.
+    /// </summary>
+    private List<RemoteConfig.VideoAds> ReadEntries()
+    {
+        List<RemoteConfig.VideoAds> entries = null;
+        if (!string.IsNullOrEmpty(StoredConfig))
+        {
+            entries = Parse(StoredConfig);
+        }
+        if (entries == null)
+        {
+            TextAsset asset = Resources.Load(DefaultConfigPath) as TextAsset;
+            entries = asset == null ? null : Parse(asset.text);
+        }
+        return entries ?? new List<RemoteConfig.VideoAds>();
+    }
+
+    private static List<RemoteConfig.VideoAds> Parse(string json)
+    {
+        try
+        {
+            if (JsonMapper.ToObject(json).IsArray)
+            {
+                return JsonMapper.ToObject<List<RemoteConfig.VideoAds>>(json);
+            }
+        }
+        catch (Exception e)
+        {
+            Logger.E("ad config is not a list of ad networks: " + json, e);
+            return null;
+        }
+        Logger.I("ad config is not a list of ad networks: " + json);
+        return null;
     }
 }
