@@ -18,35 +18,11 @@ public class EventTests
         NetworkManager.Instance.Init();
     }
 
-    private static void StepUntil(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "no answer from the server");
-            Engine.Step();
-            Thread.Sleep(5);
-        }
-    }
-
     private static async Task<Microsoft.AspNetCore.Builder.WebApplication> StartServer()
     {
         var app = GameServer.GameServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
         await app.StartAsync();
         return app;
-    }
-
-    // The game server answers in real time: let the game run until the text shows.
-    private static string WaitFor(HostSession game, string text)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        string screen = game.Show();
-        while (!screen.Contains(text) && watch.Elapsed < TimeSpan.FromSeconds(10))
-        {
-            game.Send("wait 0.1");
-            screen = game.Show();
-        }
-        return screen;
     }
 
     [Fact]
@@ -66,9 +42,9 @@ public class EventTests
             {
                 game.Send("click BtnChoose");
                 game.Send("click BtnYes");
-                Assert.Contains("[EventGuideView]", WaitFor(game, "[EventGuideView]"));
+                Assert.Contains("[EventGuideView]", game.WaitFor("[EventGuideView]"));
                 game.Send("click BtnClose");
-                Assert.Contains("EventName: Classic Challenge", WaitFor(game, "EventName: Classic Challenge"));
+                Assert.Contains("EventName: Classic Challenge", game.WaitFor("EventName: Classic Challenge"));
 
                 string activity = game.Send("click BtnEvent");
                 Assert.Contains("Desc: Score as many points as you can in classic mode.", activity);
@@ -85,7 +61,7 @@ public class EventTests
 
                 // The upload is followed by a fresh leaderboard: the player's row on the event screen.
                 game.Send("click BtnRetry");
-                Assert.Contains("MyRank: 1. User_", WaitFor(game, "MyRank: 1. User_"));
+                Assert.Contains("MyRank: 1. User_", game.WaitFor("MyRank: 1. User_"));
                 Assert.Contains("BestScore: 4", game.Show());
             }
 
@@ -141,19 +117,19 @@ public class EventTests
             FreshEngine(app.Urls.First());
             string eventId = null;
             NetworkManager.Instance.GameEvent("me", resp => eventId = NetworkParser.ParseEventInfo(resp).event_id);
-            StepUntil(() => eventId != null);
+            Frames.StepUntil(() => eventId != null);
             foreach (var (user, score) in new[] { ("first", 30), ("second", 20), ("me", 10) })
             {
                 bool posted = false;
                 NetworkManager.Instance.PostEventData(user, eventId, score, new GoalTimeModel(), resp => posted = true);
-                StepUntil(() => posted);
+                Frames.StepUntil(() => posted);
             }
             CommonDataManager.Instance.UserId = "me";
             bool loaded = false;
             EventHandler<EventArgs> onLoaded = (sender, args) => loaded = true;
             EventManager.Instance.OnEventLeaderboardLoaded += onLoaded;
             EventManager.Instance.FetchLeaderboard(eventId);
-            StepUntil(() => loaded);
+            Frames.StepUntil(() => loaded);
             EventManager.Instance.OnEventLeaderboardLoaded -= onLoaded;
 
             Assert.Equal(3, EventManager.Instance.UserRankInfo.rank);

@@ -48,6 +48,22 @@ public sealed class HostSession : IDisposable
         return Send("show");
     }
 
+    /// <summary>
+    /// Server answers arrive in real time: lets the game run until the text shows, 10 s at most,
+    /// and returns the screen.
+    /// </summary>
+    public string WaitFor(string text)
+    {
+        Stopwatch watch = Stopwatch.StartNew();
+        string screen = Show();
+        while (!screen.Contains(text) && watch.Elapsed < TimeSpan.FromSeconds(10))
+        {
+            Send("wait 0.1");
+            screen = Show();
+        }
+        return screen;
+    }
+
     private string ReadToPrompt()
     {
         StringBuilder text = new StringBuilder();

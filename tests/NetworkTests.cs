@@ -52,11 +52,11 @@ public class NetworkTests : IClassFixture<GameServerFixture>
     {
         bool posted = false;
         NetworkManager.Instance.PostClassicScore("player-a", 87, new GoalTimeModel(), response => posted = true);
-        StepUntil(() => posted);
+        Frames.StepUntil(() => posted);
 
         string board = null;
         NetworkManager.Instance.ClassicLeaderboard("player-b", response => board = response);
-        StepUntil(() => board != null);
+        Frames.StepUntil(() => board != null);
 
         Assert.Equal(87, NetworkParser.ParseClassicLeaderboard(board));
     }
@@ -67,7 +67,7 @@ public class NetworkTests : IClassFixture<GameServerFixture>
         ErrorState? refused = null;
         UseServer("http://127.0.0.1:" + FreePort());
         NetworkManager.Instance.ClassicLeaderboard("player-a", response => { }, (state, msg) => refused = state);
-        StepUntil(() => refused != null);
+        Frames.StepUntil(() => refused != null);
         Assert.Equal(ErrorState.Error, refused);
 
         using (RawListener silent = new RawListener(null))
@@ -76,7 +76,7 @@ public class NetworkTests : IClassFixture<GameServerFixture>
             UseServer(silent.Url);
             string tag = NetworkManager.Instance.GameEvent("player-a", response => { }, (state, msg) => aborted = state);
             NetworkManager.Instance.AbortRequest(tag);
-            StepUntil(() => aborted != null);
+            Frames.StepUntil(() => aborted != null);
             Assert.Equal(ErrorState.Aborted, aborted);
         }
     }
@@ -89,7 +89,7 @@ public class NetworkTests : IClassFixture<GameServerFixture>
             ErrorState? failed = null;
             UseServer(listener.Url);
             NetworkManager.Instance.GameEvent("player-a", response => { }, (state, msg) => failed = state);
-            StepUntil(() => failed != null);
+            Frames.StepUntil(() => failed != null);
             Assert.Equal(ErrorState.BonusAlreadyGotError, failed);
         }
     }
@@ -106,7 +106,7 @@ public class NetworkTests : IClassFixture<GameServerFixture>
             NetworkManager.Instance.ClassicLeaderboard("player-a", response => firstAnswer = response, (state, msg) => first = state);
             UseServer(server.Url);
             NetworkManager.Instance.ClassicLeaderboard("player-a", response => second = response);
-            StepUntil(() => first != null && second != null);
+            Frames.StepUntil(() => first != null && second != null);
 
             Assert.Equal(ErrorState.Aborted, first);
             Assert.Null(firstAnswer);
@@ -129,20 +129,6 @@ public class NetworkTests : IClassFixture<GameServerFixture>
     private static void UseServer(string url)
     {
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
-    }
-
-    /// <summary>
-    /// Callbacks arrive through Engine.Post: runs frames until done, failing after 10 s.
-    /// </summary>
-    private static void StepUntil(Func<bool> done)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "no callback from NetworkManager");
-            Engine.Step();
-            Thread.Sleep(5);
-        }
     }
 
     private static int FreePort()

@@ -17,19 +17,6 @@ public class StartScreenTests
         Engine.Reset();
     }
 
-    // The game server answers in real time: let the game run until the line shows.
-    private static string WaitFor(HostSession game, string line)
-    {
-        Stopwatch watch = Stopwatch.StartNew();
-        string screen = game.Show();
-        while (!screen.Contains(line) && watch.Elapsed < TimeSpan.FromSeconds(10))
-        {
-            game.Send("wait 0.1");
-            screen = game.Show();
-        }
-        return screen;
-    }
-
     [Fact]
     public async Task FirstLaunchChoosesATeamThenTheStartScreenShowsRecordsProgressAndPvpLock()
     {
@@ -55,7 +42,7 @@ public class StartScreenTests
                 Assert.Contains("[ChooseTeamConfirmView]", game.Send("click BtnChoose"));
                 game.Send("click BtnYes");
 
-                string screen = WaitFor(game, "  WorldRecord: 87");
+                string screen = game.WaitFor("  WorldRecord: 87");
                 Assert.DoesNotContain("ChooseTeam", screen);
                 Assert.Contains("  WorldRecord: 87", screen);
                 Assert.Contains("  AdventureProgress: 0/6", screen);
