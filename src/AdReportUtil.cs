@@ -32,6 +32,6 @@ public static class AdReportUtil
 
     private static string AdLabel(AdBase ad)
     {
-        return ad == null ? "none" : ad.GetName() + "_" + ad.PlacementId;
+        return ad.GetName() + "_" + ad.PlacementId;
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
@@ -51,9 +50,9 @@ public class AdsConfig
     {
         placements.Clear();
         List<AdBase> ads = new List<AdBase>();
-        foreach (var entry in ReadEntries().Where(entry => entry != null && entry.enable).OrderBy(entry => entry.order))
+        foreach (var entry in ReadEntries().Where(entry => entry.enable).OrderBy(entry => entry.order))
         {
-            AdBase ad = CreateAd((entry.name ?? string.Empty).ToLowerInvariant());
+            AdBase ad = CreateAd(entry.name.ToLowerInvariant());
             if (ad == null)
             {
                 Logger.I(GetType().Name + " unknown ad network: " + entry.name);
@@ -112,38 +111,11 @@ public class AdsConfig
     }
 
     /// <summary>
-    /// The stored remote list when it is set; when it is empty or not a list, the bundled one.
+    /// The stored remote list when it is set, else the bundled one.
     /// </summary>
     private List<RemoteConfig.VideoAds> ReadEntries()
     {
-        List<RemoteConfig.VideoAds> entries = null;
-        if (!string.IsNullOrEmpty(StoredConfig))
-        {
-            entries = Parse(StoredConfig);
-        }
-        if (entries == null)
-        {
-            TextAsset asset = Resources.Load(DefaultConfigPath) as TextAsset;
-            entries = asset == null ? null : Parse(asset.text);
-        }
-        return entries ?? new List<RemoteConfig.VideoAds>();
-    }
-
-    private static List<RemoteConfig.VideoAds> Parse(string json)
-    {
-        try
-        {
-            if (JsonMapper.ToObject(json).IsArray)
-            {
-                return JsonMapper.ToObject<List<RemoteConfig.VideoAds>>(json);
-            }
-        }
-        catch (Exception e)
-        {
-            Logger.E("ad config is not a list of ad networks: " + json, e);
-            return null;
-        }
-        Logger.I("ad config is not a list of ad networks: " + json);
-        return null;
+        string json = string.IsNullOrEmpty(StoredConfig) ? Resources.Load<TextAsset>(DefaultConfigPath).text : StoredConfig;
+        return JsonMapper.ToObject<List<RemoteConfig.VideoAds>>(json);
     }
 }

@@ -18,19 +18,10 @@ public class AdventureDialog : MonoBehaviour
     public void ShowDialog(AdventureLevel level)
     {
         this.level = level;
-        if (levelNameText != null)
-        {
-            levelNameText.text = level.LevelName;
-        }
-        if (levelDescText != null)
-        {
-            levelDescText.text = level.LevelDesc;
-        }
-        if (bestRecordText != null)
-        {
-            AdventureGameRecord best = GameRecordManager.Instance.TopAdventureGameRecord(level.AdventureSetting.ID);
-            bestRecordText.text = best != null ? best.AdventurePoint.ToString("0") : "-";
-        }
+        levelNameText.text = level.LevelName;
+        levelDescText.text = level.LevelDesc;
+        AdventureGameRecord best = GameRecordManager.Instance.TopAdventureGameRecord(level.AdventureSetting.ID);
+        bestRecordText.text = best != null ? best.AdventurePoint.ToString("0") : "-";
     }
 
     /// <summary>

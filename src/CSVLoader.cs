@@ -1,25 +1,15 @@
-using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// Reads a CSV TextAsset: the first line holds the headers, fields are comma separated, a field in
-/// double quotes may hold commas and doubled quotes (""), blank lines are skipped. A missing file
-/// gives an empty table.
+/// Reads a CSV TextAsset: the first line holds the headers, fields are comma separated, blank
+/// lines are skipped.
 /// </summary>
 public class CSVLoader
 {
     public CSVTable LoadCSV(string path)
     {
         CSVTable table = new CSVTable();
-        TextAsset asset = Resources.Load<TextAsset>(path);
-        if (asset == null)
-        {
-            Logger.E("CSV not found: " + path, "CSVLoader");
-            return table;
-        }
-
-        string[] lines = asset.text.TrimStart('\uFEFF').Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
+        string[] lines = Resources.Load<TextAsset>(path).text.TrimStart('\uFEFF').Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
         bool headerRead = false;
         foreach (string line in lines)
         {
@@ -27,7 +17,7 @@ public class CSVLoader
             {
                 continue;
             }
-            List<string> fields = SplitLine(line);
+            string[] fields = line.Split(',');
             if (!headerRead)
             {
                 table.Headers.AddRange(fields);
@@ -39,50 +29,5 @@ public class CSVLoader
             }
         }
         return table;
-    }
-
-    private static List<string> SplitLine(string line)
-    {
-        List<string> fields = new List<string>();
-        StringBuilder field = new StringBuilder();
-        bool inQuotes = false;
-        for (int i = 0; i < line.Length; i++)
-        {
-            char c = line[i];
-            if (inQuotes)
-            {
-                if (c == '"')
-                {
-                    if (i + 1 < line.Length && line[i + 1] == '"')
-                    {
-                        field.Append('"');
-                        i++;
-                    }
-                    else
-                    {
-                        inQuotes = false;
-                    }
-                }
-                else
-                {
-                    field.Append(c);
-                }
-            }
-            else if (c == '"')
-            {
-                inQuotes = true;
-            }
-            else if (c == ',')
-            {
-                fields.Add(field.ToString());
-                field.Clear();
-            }
-            else
-            {
-                field.Append(c);
-            }
-        }
-        fields.Add(field.ToString());
-        return fields;
     }
 }

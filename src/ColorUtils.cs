@@ -4,17 +4,12 @@ using UnityEngine;
 public static class ColorUtils
 {
     /// <summary>
-    /// Parses "RRGGBB" or "RRGGBBAA", with or without a leading '#'. Anything else gives white.
+    /// Parses "RRGGBB" or "RRGGBBAA", with or without a leading '#'.
     /// </summary>
     public static Color GetColorFromString(string hex)
     {
-        string s = hex == null ? "" : hex.Trim().TrimStart('#');
-        uint value;
-        if ((s.Length != 6 && s.Length != 8) || !uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value))
-        {
-            Logger.E("bad color: " + hex, "ColorUtils");
-            return Color.white;
-        }
+        string s = hex.TrimStart('#');
+        uint value = uint.Parse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         if (s.Length == 6)
         {
             value = (value << 8) | 0xFF;

@@ -28,10 +28,7 @@ public class CountDownController : MonoBehaviour
                 lastSecond--;
             }
         }
-        if (countDownText != null)
-        {
-            countDownText.text = FormatTime(lastSecond);
-        }
+        countDownText.text = FormatTime(lastSecond);
     }
 
     private static string FormatTime(long seconds)

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 
@@ -9,7 +8,7 @@ using UnityEngine;
 public static class DataSaveHelper
 {
     /// <summary>
-    /// The file's text, or null when the file does not exist or cannot be read.
+    /// The file's text, or null when the file does not exist.
     /// </summary>
     public static string ReadDataFromFile(string folder, string fileName)
     {
@@ -18,15 +17,7 @@ public static class DataSaveHelper
         {
             return null;
         }
-        try
-        {
-            return File.ReadAllText(path);
-        }
-        catch (Exception e)
-        {
-            Logger.E("read failed: " + path, e, "DataSaveHelper");
-            return null;
-        }
+        return File.ReadAllText(path);
     }
 
     /// <summary>
@@ -34,16 +25,8 @@ public static class DataSaveHelper
     /// </summary>
     public static void WriteDataToFile(string folder, string fileName, string content)
     {
-        string dir = Path.Combine(Application.persistentDataPath, folder);
-        try
-        {
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, fileName), content ?? "");
-        }
-        catch (Exception e)
-        {
-            Logger.E("write failed: " + Path.Combine(dir, fileName), e, "DataSaveHelper");
-        }
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, folder));
+        File.WriteAllText(GetPath(folder, fileName), content);
     }
 
     private static string GetPath(string folder, string fileName)

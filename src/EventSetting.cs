@@ -13,27 +13,22 @@ public class EventSetting : ScriptableObject
     public Sprite ComboEventIcon;
 
     /// <summary>
-    /// The icon of an event type (a ModeType value); unknown types and missing icons give the
-    /// classic icon.
+    /// The icon of an event type (a ModeType value); unknown types give the classic icon.
     /// </summary>
     public Sprite CurrentEventIcon(int eventType)
     {
-        Sprite icon = null;
         switch (eventType)
         {
             case (int)ModeType.CrazyHoops:
-                icon = CrazyHoopsEventIcon;
-                break;
+                return CrazyHoopsEventIcon;
             case (int)ModeType.Clearkiller:
-                icon = ClearkillerEventIcon;
-                break;
+                return ClearkillerEventIcon;
             case (int)ModeType.StarEater:
-                icon = StarEaterEventIcon;
-                break;
+                return StarEaterEventIcon;
             case (int)ModeType.Combo:
-                icon = ComboEventIcon;
-                break;
+                return ComboEventIcon;
+            default:
+                return ClassicEventIcon;
         }
-        return icon != null ? icon : ClassicEventIcon;
     }
 }

@@ -26,7 +26,7 @@ public class ExitGame : MonoBehaviour
         }
 
         GameObject poupRoot = GameObject.Find(POPUP_ROOT_NAME);
-        if (poupRoot != null && (skinViewEnabled || HasOpenPopUp(poupRoot)))
+        if (skinViewEnabled || HasOpenPopUp(poupRoot))
         {
             NotificationController.Instance.SendNotification(BSKCore.Message.PressEscape, poupRoot);
         }

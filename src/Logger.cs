@@ -18,7 +18,7 @@ public static class Logger
 
     public static void E(string message, Exception e, string tag = null)
     {
-        Write("E", message + " " + (e == null ? "" : e.LogMessage()), tag);
+        Write("E", message + " " + e.LogMessage(), tag);
     }
 
     private static void Write(string level, string message, string tag)

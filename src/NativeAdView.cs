@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Full pop-up for a native ad: shows its title, icon and cover where the view has them and
+/// Full pop-up for a native ad: shows its title, icon and cover (where the view has one) and
 /// registers the view's buttons as the ad's clickable area.
 /// </summary>
 public class NativeAdView : MonoBehaviour
@@ -19,14 +19,8 @@ public class NativeAdView : MonoBehaviour
         {
             return;
         }
-        if (titleLab != null)
-        {
-            titleLab.text = nativeAd.title;
-        }
-        if (iconImg != null)
-        {
-            iconImg.sprite = nativeAd.iconImage;
-        }
+        titleLab.text = nativeAd.title;
+        iconImg.sprite = nativeAd.iconImage;
         if (coverImg != null)
         {
             coverImg.sprite = nativeAd.coverImage;

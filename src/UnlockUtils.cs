@@ -17,7 +17,7 @@ public static class UnlockUtils
         }
         foreach (RemoteConfig.UnlockCondition condition in config.ModeUnlocks)
         {
-            if (condition != null && condition.active && string.Equals(condition.target, TARGET_PVP, System.StringComparison.OrdinalIgnoreCase))
+            if (condition.active && string.Equals(condition.target, TARGET_PVP, System.StringComparison.OrdinalIgnoreCase))
             {
                 return condition;
             }

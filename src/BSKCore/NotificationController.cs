@@ -27,10 +27,6 @@ namespace BSKCore
         /// </summary>
         public void AddNotificationListener(uint id, Action<Notification> listener)
         {
-            if (listener == null)
-            {
-                return;
-            }
             List<Action<Notification>> list;
             if (!listeners.TryGetValue(id, out list))
             {
@@ -46,7 +42,7 @@ namespace BSKCore
         public void RemoveEventListener(uint id, Action<Notification> listener)
         {
             List<Action<Notification>> list;
-            if (listener != null && listeners.TryGetValue(id, out list))
+            if (listeners.TryGetValue(id, out list))
             {
                 list.Remove(listener);
             }
@@ -72,7 +68,7 @@ namespace BSKCore
             {
                 return;
             }
-            Notification notification = new Notification(sender, param ?? new object[0]);
+            Notification notification = new Notification(sender, param);
             foreach (Action<Notification> listener in list.ToArray())
             {
                 MonoBehaviour target = listener.Target as MonoBehaviour;

@@ -24,10 +24,7 @@ namespace BSKCore
 
         public void OnPointerClick(PointerEventData eventData)
         {
-            if (onClick != null)
-            {
-                onClick(gameObject);
-            }
+            onClick(gameObject);
         }
     }
 }

@@ -12,10 +12,7 @@ namespace BSKUtil
         public static Dictionary<string, GameObject> CollectAllGameObjects(GameObject root)
         {
             Dictionary<string, GameObject> result = new Dictionary<string, GameObject>();
-            if (root != null)
-            {
-                Collect(root.transform, result);
-            }
+            Collect(root.transform, result);
             return result;
         }
 
@@ -26,10 +23,7 @@ namespace BSKUtil
         {
             GameObject go = Object.Instantiate(prefab);
             go.name = prefab.name;
-            if (parent != null)
-            {
-                go.transform.SetParent(parent.transform, false);
-            }
+            go.transform.SetParent(parent.transform, false);
             return go;
         }
 

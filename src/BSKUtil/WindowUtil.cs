@@ -21,7 +21,7 @@ namespace BSKUtil
         /// </summary>
         public static GameObject ShowPopUpWindow(string windowName, int order = -1, bool flag = false)
         {
-            GameObject root = FindRoot(POPUP_ROOT);
+            GameObject root = GameObject.Find(POPUP_ROOT);
             if (flag && root != null)
             {
                 Transform open = root.transform.Find(windowName);
@@ -39,7 +39,7 @@ namespace BSKUtil
         /// </summary>
         public static GameObject ShowNormalWindow(string windowName, int order = -1)
         {
-            GameObject root = FindRoot(NORMAL_ROOT);
+            GameObject root = GameObject.Find(NORMAL_ROOT);
             CloseChildren(root);
             return OpenWindow(windowName, root);
         }
@@ -49,15 +49,12 @@ namespace BSKUtil
         /// </summary>
         public static GameObject ShowThreeDWindow(string windowName, int order = -1)
         {
-            return OpenWindow(windowName, FindRoot(THREED_ROOT));
+            return OpenWindow(windowName, GameObject.Find(THREED_ROOT));
         }
 
         public static void CloseWindow(GameObject window)
         {
-            if (window != null)
-            {
-                Object.Destroy(window);
-            }
+            Object.Destroy(window);
         }
 
         /// <summary>
@@ -65,8 +62,8 @@ namespace BSKUtil
         /// </summary>
         public static void CloseAllWindow()
         {
-            CloseChildren(FindRoot(NORMAL_ROOT));
-            CloseChildren(FindRoot(POPUP_ROOT));
+            CloseChildren(GameObject.Find(NORMAL_ROOT));
+            CloseChildren(GameObject.Find(POPUP_ROOT));
         }
 
         private static GameObject OpenWindow(string windowName, GameObject root)
@@ -98,16 +95,6 @@ namespace BSKUtil
                 child.SetActive(false);
                 Object.Destroy(child);
             }
-        }
-
-        private static GameObject FindRoot(string rootName)
-        {
-            GameObject root = GameObject.Find(rootName);
-            if (root == null)
-            {
-                Logger.E("window root not found: " + rootName, TAG);
-            }
-            return root;
         }
     }
 }

@@ -1,4 +1,3 @@
-using BSKCore;
 using RenveVel;
 
 namespace Controller

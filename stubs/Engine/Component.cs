@@ -44,19 +44,9 @@ namespace UnityEngine
             return gameObjectValue.GetComponentInChildren<T>(includeInactive);
         }
 
-        public T[] GetComponents<T>()
-        {
-            return gameObjectValue.GetComponents<T>();
-        }
-
         public void SendMessage(string methodName)
         {
             gameObjectValue.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            gameObjectValue.SendMessage(methodName, value);
         }
     }
 

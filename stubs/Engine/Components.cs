@@ -63,7 +63,6 @@ namespace UnityEngine
     public enum AnimatorUpdateMode
     {
         Normal,
-        AnimatePhysics,
         UnscaledTime
     }
 
@@ -189,10 +188,6 @@ namespace UnityEngine
 
     public sealed class CanvasGroup : Behaviour
     {
-        public float alpha { get; set; } = 1f;
-
-        public bool interactable { get; set; } = true;
-
         public bool blocksRaycasts { get; set; } = true;
     }
 

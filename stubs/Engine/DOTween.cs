@@ -14,8 +14,6 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset,
-        Linear,
         InOutSine
     }
 
@@ -38,7 +36,6 @@ namespace DG.Tweening
         internal float duration;
         internal int loops = 1;
         internal LoopType loopType = LoopType.Restart;
-        internal Ease ease = Ease.Unset;
         internal bool isRelative;
         internal bool autoKill = true;
         internal bool isIndependentUpdate;
@@ -567,7 +564,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.ease = ease;
             return t;
         }
 
@@ -639,14 +635,6 @@ namespace DG.Tweening
             t.Rewind();
             t.elapsedDelay = includeDelay ? 0f : t.delay;
             t.isPlaying = true;
-        }
-
-        public static void Kill(this Tween t, bool complete = false)
-        {
-            if (t.sequenceParent == null)
-            {
-                DOTween.KillTween(t, complete);
-            }
         }
     }
 

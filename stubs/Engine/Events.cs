@@ -29,11 +29,6 @@ namespace UnityEngine.Events
             }
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            m_Runtime.RemoveAll(a => a == call);
-        }
-
         // Removes the runtime listeners; the persistent calls stay (as in Unity).
         public void RemoveAllListeners()
         {

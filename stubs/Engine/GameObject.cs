@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.GameObject: a named, tagged object with a Transform, components and an
-// active flag. `new GameObject()` is live in the scene; prefab templates made by Resources are not.
+// active flag. `new GameObject(name)` is live in the scene; prefab templates made by Resources are not.
 using System;
 using System.Collections.Generic;
 
@@ -16,10 +16,6 @@ namespace UnityEngine
         internal bool dying;
         private Transform m_Transform;
         private string m_Tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name) : this(name, false)
         {
@@ -129,19 +125,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public T[] GetComponents<T>()
-        {
-            List<T> found = new List<T>();
-            foreach (Component c in components)
-            {
-                if (c is T t && !c.destroyed)
-                {
-                    found.Add(t);
-                }
-            }
-            return found.ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -40,10 +40,6 @@ namespace UnityEngine
     {
         private readonly string m_Text;
 
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             m_Text = text ?? "";
@@ -68,11 +64,6 @@ namespace UnityEngine
             Write("", message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Write("Warning: ", message);
-        }
-
         public static void LogError(object message)
         {
             Write("Error: ", message);
@@ -90,7 +81,6 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
@@ -129,20 +119,11 @@ namespace UnityEngine
         {
             get { return 1080; }
         }
-
-        public static int height
-        {
-            get { return 1920; }
-        }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     // Answers what the host fed before the frame: a fed press is down during the next frame only.
@@ -153,12 +134,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> s_FedKeys = new HashSet<KeyCode>();
         private static readonly HashSet<int> s_Buttons = new HashSet<int>();
         private static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
-
-        // The screen's centre.
-        public static Vector3 mousePosition
-        {
-            get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); }
-        }
 
         public static bool GetMouseButtonDown(int button)
         {
@@ -240,11 +215,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -252,9 +224,5 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName { get; set; }
-
-        public string fileName { get; set; }
-
-        public int order { get; set; }
     }
 }

@@ -114,14 +114,5 @@ namespace UnityEngine
     // Done at once: a coroutine yielding it resumes the next frame.
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
     }
 }

@@ -1,15 +1,12 @@
-// Stand-in for Unity's UnityEngine.ParticleSystem: it stores its settings and module values and whether it
-// plays; no particles are made. Modules are views onto their system, as in Unity, so a module copy writes
-// through to the system.
-using System;
+// Stand-in for Unity's UnityEngine.ParticleSystem: it stores its settings and module values; no particles
+// are made. Modules are views onto their system, as in Unity, so a module copy writes through to the system.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum ParticleSystemCollisionType
     {
-        Planes,
-        World
+        Planes
     }
 
     public sealed class ParticleSystem : Component
@@ -181,13 +178,6 @@ namespace UnityEngine
 
         public int maxParticles { get; set; } = 1000;
 
-        [field: NonSerialized]
-        public bool isPlaying { get; private set; }
-
-        // Simulated time since the last (re)start.
-        [field: NonSerialized]
-        public float time { get; set; }
-
         public EmissionModule emission
         {
             get { return new EmissionModule(this); }
@@ -215,20 +205,10 @@ namespace UnityEngine
 
         public void Play()
         {
-            isPlaying = true;
         }
 
-        public void Stop()
-        {
-            isPlaying = false;
-            time = 0f;
-        }
-
-        // Moves the simulated time on by t (from 0 when restart) and leaves the system paused, as Unity does.
         public void Simulate(float t, bool withChildren = true, bool restart = true)
         {
-            time = restart ? t : time + t;
-            isPlaying = false;
         }
     }
 }

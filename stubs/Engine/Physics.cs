@@ -1,20 +1,16 @@
 // Stand-in for Unity's 2D/3D physics types (Rigidbody2D, colliders, Collision2D, Cloth, Physics2D): they hold
-// their values only. No physics is simulated; the host delivers OnTriggerEnter2D/OnCollisionEnter2D itself.
-using System.Collections.Generic;
-
+// their values only. No physics is simulated; the host delivers OnTriggerEnter2D itself.
 namespace UnityEngine
 {
     public enum RigidbodyType2D
     {
         Dynamic,
-        Kinematic,
         Static
     }
 
     public enum ForceMode2D
     {
-        Force,
-        Impulse
+        Force
     }
 
     public sealed class Rigidbody2D : Component
@@ -27,17 +23,9 @@ namespace UnityEngine
 
         public float angularDrag { get; set; } = 0.05f;
 
-        public float gravityScale { get; set; } = 1f;
-
         public RigidbodyType2D bodyType { get; set; }
 
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
-
-        // Force: velocity += force * fixedDeltaTime; Impulse: velocity += force (unit mass).
+        // Force: velocity += force * fixedDeltaTime (unit mass).
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             float k = mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f;
@@ -68,26 +56,14 @@ namespace UnityEngine
     {
     }
 
-    public class Collider : Component
+    public sealed class SphereCollider : Component
     {
     }
 
-    public sealed class SphereCollider : Collider
-    {
-    }
-
-    // What OnCollisionEnter2D/OnCollisionExit2D receive; the host makes one for the other object.
+    // What OnCollisionEnter2D/OnCollisionExit2D receive; the host delivers none.
     public class Collision2D
     {
-        public Collision2D(GameObject other)
-        {
-            gameObject = other;
-            collider = other ? other.GetComponent<Collider2D>() : null;
-        }
-
         public GameObject gameObject { get; }
-
-        public Collider2D collider { get; }
     }
 
     public struct ClothSphereColliderPair
@@ -95,18 +71,9 @@ namespace UnityEngine
         public ClothSphereColliderPair(SphereCollider a)
         {
             first = a;
-            second = null;
-        }
-
-        public ClothSphereColliderPair(SphereCollider a, SphereCollider b)
-        {
-            first = a;
-            second = b;
         }
 
         public SphereCollider first { get; set; }
-
-        public SphereCollider second { get; set; }
     }
 
     public sealed class Cloth : Component
@@ -122,25 +89,8 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        private static readonly HashSet<(Collider2D, Collider2D)> s_Ignored = new HashSet<(Collider2D, Collider2D)>();
-
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore = true)
         {
-            if (ignore)
-            {
-                s_Ignored.Add((collider1, collider2));
-                s_Ignored.Add((collider2, collider1));
-            }
-            else
-            {
-                s_Ignored.Remove((collider1, collider2));
-                s_Ignored.Remove((collider2, collider1));
-            }
-        }
-
-        public static bool GetIgnoreCollision(Collider2D collider1, Collider2D collider2)
-        {
-            return s_Ignored.Contains((collider1, collider2));
         }
     }
 }

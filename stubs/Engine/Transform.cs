@@ -156,22 +156,6 @@ namespace UnityEngine
             return new Vector3(Divide(d.x, s.x), Divide(d.y, s.y), Divide(d.z, s.z));
         }
 
-        public void SetAsLastSibling()
-        {
-            SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if ((object)m_Parent == null)
-            {
-                return;
-            }
-            List<Transform> siblings = m_Parent.children;
-            siblings.Remove(this);
-            siblings.Insert(Mathf.Max(0, System.Math.Min(index, siblings.Count)), this);
-        }
-
         // Over a snapshot of the children.
         public IEnumerator GetEnumerator()
         {
@@ -220,13 +204,6 @@ namespace UnityEngine
         {
             get { return m_SizeDelta; }
             set { m_SizeDelta = value; }
-        }
-
-        // The x, y of localPosition.
-        public Vector2 anchoredPosition
-        {
-            get { return new Vector2(localPosition.x, localPosition.y); }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
         // Centred on the pivot, sizeDelta big.

@@ -10,8 +10,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] private Color m_Color = Color.white;
 
-        public bool raycastTarget = true;
-
         public virtual Color color
         {
             get { return m_Color; }
@@ -31,11 +29,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;
@@ -61,7 +55,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] private string m_Text = "";
 
@@ -120,27 +114,13 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [SerializeField] private float m_MinValue;
-        [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private float m_Value;
 
-        public float minValue
-        {
-            get { return m_MinValue; }
-            set { m_MinValue = value; this.value = m_Value; }
-        }
-
-        public float maxValue
-        {
-            get { return m_MaxValue; }
-            set { m_MaxValue = value; this.value = m_Value; }
-        }
-
-        // Clamped to minValue..maxValue.
+        // Clamped to 0..1 (Unity's default minValue..maxValue).
         public float value
         {
             get { return m_Value; }
-            set { m_Value = Mathf.Clamp(value, m_MinValue, m_MaxValue); }
+            set { m_Value = Mathf.Clamp(value, 0f, 1f); }
         }
     }
 
@@ -162,7 +142,5 @@ namespace UnityEngine.UI
         }
 
         public float verticalNormalizedPosition { get; set; } = 1f;
-
-        public float horizontalNormalizedPosition { get; set; }
     }
 }

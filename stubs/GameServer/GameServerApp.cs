@@ -207,8 +207,6 @@ namespace GameServer
             public string UserName;
             public string Category;
             public string SnsPlatform;
-            public string AuthToken;
-            public JsonNode AppsFlyerInfo;
         }
 
         private sealed class GameEvent
@@ -245,7 +243,7 @@ namespace GameServer
                     string action = ReadString(body, "action");
                     if (action == "update_appsflyer_info")
                     {
-                        user.AppsFlyerInfo = body["appsflyer_info"]?.DeepClone();
+                        // Accepted; nothing reads the AppsFlyer info back.
                     }
                     else if (action == "update_user")
                     {
@@ -263,7 +261,6 @@ namespace GameServer
                     }
                     else if (action == null && ReadString(body, "auth_token") != null)
                     {
-                        user.AuthToken = ReadString(body, "auth_token");
                         user.SnsPlatform = ReadString(body, "sns_platform");
                     }
                     else

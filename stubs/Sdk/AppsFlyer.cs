@@ -1,4 +1,4 @@
-// Stand-in for the AppsFlyer Unity SDK: calls are recorded in memory, nothing is sent.
+// Stand-in for the AppsFlyer Unity SDK: calls are accepted and nothing is recorded or sent.
 using System.Collections.Generic;
 
 public static class AFInAppEvents
@@ -10,33 +10,16 @@ public static class AFInAppEvents
 
 public static class AppsFlyer
 {
-    /// <summary>Every tracked event in order: the event name and a copy of its values.</summary>
-    public static readonly List<KeyValuePair<string, Dictionary<string, string>>> TrackedEvents =
-        new List<KeyValuePair<string, Dictionary<string, string>>>();
-
-    public static string DevKey { get; private set; }
-
-    /// <summary>The GameObject named to receive conversion data; no conversion data is ever sent.</summary>
-    public static string ConversionDataCallbackObject { get; private set; }
-
     public static void init(string devKey)
     {
-        DevKey = devKey;
     }
 
+    // No conversion data is ever sent.
     public static void loadConversionData(string callbackObject)
     {
-        ConversionDataCallbackObject = callbackObject;
     }
 
     public static void trackRichEvent(string eventName, Dictionary<string, string> eventValues)
     {
-        Dictionary<string, string> values = eventValues == null
-            ? new Dictionary<string, string>()
-            : new Dictionary<string, string>(eventValues);
-        lock (TrackedEvents)
-        {
-            TrackedEvents.Add(new KeyValuePair<string, Dictionary<string, string>>(eventName, values));
-        }
     }
 }

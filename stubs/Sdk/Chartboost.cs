@@ -25,8 +25,6 @@ namespace ChartboostSDK
 
     public enum CBImpressionError
     {
-        Internal = 0,
-        InternetUnavailable = 1,
         NoAdFound = 3,
         SessionNotStarted = 4
     }

@@ -1,6 +1,5 @@
 // Stand-in for the Google Mobile Ads (AdMob) Unity plugin: a rewarded video that loads and plays without showing anything.
 using System;
-using System.Collections.Generic;
 using SdkStandIns;
 using UnityEngine;
 
@@ -8,45 +7,31 @@ namespace GoogleMobileAds.Api
 {
     public class AdRequest
     {
-        private AdRequest(List<string> keywords, List<string> testDevices)
+        private AdRequest()
         {
-            Keywords = keywords;
-            TestDevices = testDevices;
         }
-
-        public List<string> Keywords { get; }
-
-        public List<string> TestDevices { get; }
 
         public class Builder
         {
-            private readonly List<string> keywords = new List<string>();
-            private readonly List<string> testDevices = new List<string>();
-
             public Builder AddKeyword(string keyword)
             {
-                keywords.Add(keyword);
                 return this;
             }
 
             public Builder AddTestDevice(string deviceId)
             {
-                testDevices.Add(deviceId);
                 return this;
             }
 
             public AdRequest Build()
             {
-                return new AdRequest(new List<string>(keywords), new List<string>(testDevices));
+                return new AdRequest();
             }
         }
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; }
-
-        public double Amount { get; set; }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs
@@ -129,7 +114,7 @@ namespace GoogleMobileAds.Api
             });
             SdkClock.After(PlayTime, () =>
             {
-                OnAdRewarded?.Invoke(this, new Reward { Type = "coins", Amount = 1 });
+                OnAdRewarded?.Invoke(this, new Reward());
                 OnAdClosed?.Invoke(this, EventArgs.Empty);
             });
         }

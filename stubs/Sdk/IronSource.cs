@@ -47,20 +47,13 @@ public class IronSourceError
 
 public class IronSourcePlacement
 {
-    private readonly string placementName;
     private readonly string rewardName;
     private readonly int rewardAmount;
 
     public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
     {
-        this.placementName = placementName;
         this.rewardName = rewardName;
         this.rewardAmount = rewardAmount;
-    }
-
-    public string getPlacementName()
-    {
-        return placementName;
     }
 
     public string getRewardName()

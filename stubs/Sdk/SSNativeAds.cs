@@ -9,15 +9,11 @@ namespace SSNativeAdsManagerNameSpace
 {
     public enum SSNativeAdsPlatform
     {
-        Facebook = 0,
-        Admob = 1
+        Facebook = 0
     }
 
     public enum SSNativeAdsLoadImageOption
     {
-        None = 0,
-        Icon = 1,
-        Cover = 2,
         All = 3
     }
 
@@ -30,15 +26,12 @@ namespace SSNativeAdsManagerNameSpace
         {
             this.placementKey = placementKey;
             this.placementIds = placementIds;
-            this.loadImageOption = loadImageOption;
             this.platform = platform;
         }
 
         public string placementKey { get; }
 
         public List<string> placementIds { get; }
-
-        public SSNativeAdsLoadImageOption loadImageOption { get; }
 
         public SSNativeAdsPlatform platform { get; }
     }
@@ -63,7 +56,7 @@ namespace SSNativeAdsManagerNameSpace
     /// <summary>
     /// PreloadNativeAds(key, count) fills the key's pool up to count, each ad arriving 0.5 s after the request;
     /// a fetch takes one ad from the pool (or null) and refills it the same way. Only placements configured with
-    /// ids on a platform in the priority list (when one is set) load. Clicks happen only through Click.
+    /// ids on a platform in the priority list (when one is set) load. No ad is ever clicked.
     /// </summary>
     public class SSNativeAdsManager : MonoBehaviour
     {
@@ -73,17 +66,10 @@ namespace SSNativeAdsManagerNameSpace
         private readonly Dictionary<string, List<SSReformedNativeAd>> pools = new Dictionary<string, List<SSReformedNativeAd>>();
         private readonly Dictionary<string, int> wanted = new Dictionary<string, int>();
         private readonly Dictionary<string, int> pending = new Dictionary<string, int>();
-        private readonly Dictionary<SSReformedNativeAd, GameObject> registeredViews = new Dictionary<SSReformedNativeAd, GameObject>();
         private List<SSNativeAdsPlatform> priority = new List<SSNativeAdsPlatform>();
         private int served;
 
         public NativeAdDidClick NativeAdDidClickCallBack { get; set; }
-
-        /// <summary>The view each shown ad was registered with.</summary>
-        public IReadOnlyDictionary<SSReformedNativeAd, GameObject> RegisteredViews
-        {
-            get { return registeredViews; }
-        }
 
         public void ConfigurePlacementModels(List<SSPlacementModel> placementModels)
         {
@@ -120,16 +106,6 @@ namespace SSNativeAdsManagerNameSpace
 
         public void RegisterNativeAd(SSReformedNativeAd nativeAd, GameObject view, Button[] clickableButtons)
         {
-            registeredViews[nativeAd] = view;
-        }
-
-        /// <summary>What a tap on a registered ad does: reports the click through NativeAdDidClickCallBack.</summary>
-        public void Click(SSReformedNativeAd ad)
-        {
-            if (NativeAdDidClickCallBack != null)
-            {
-                NativeAdDidClickCallBack(ad.placementId, ad.platform);
-            }
         }
 
         private void Fill(string placementKey)

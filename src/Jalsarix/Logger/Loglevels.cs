@@ -1,13 +1,12 @@
 namespace Jalsarix.Logger
 {
     /// <summary>
-    /// The lowest level an ILogger writes; None writes nothing.
+    /// The lowest level an ILogger writes.
     /// </summary>
     public enum Loglevels
     {
         Debug,
         Info,
-        Error,
-        None
+        Error
     }
 }

@@ -1,12 +1,10 @@
 namespace Jalsarix.Network
 {
     /// <summary>
-    /// Turns request bodies into JSON and JSON into objects.
+    /// Turns request bodies into JSON.
     /// </summary>
     public interface IJsonEncoder
     {
-        T Decode<T>(string json);
-
         string Encode(object obj);
     }
 }
