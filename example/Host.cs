@@ -135,6 +135,8 @@ public class Host
     /// </summary>
     private string Shoot(bool goal)
     {
+        // Physics runs after the objects made last frame have started.
+        Engine.Step();
         GameObject ball = GameObject.FindGameObjectWithTag("player_ball");
         if (ball == null)
         {
