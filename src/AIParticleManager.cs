@@ -1,27 +1,17 @@
-using System.Collections.Generic;
 using UnityEngine;
 using RenveVel;
 
 /// <summary>
 /// The AI ball's effects: the same smoke prefabs as the player's ball and the particle of the AI
-/// skin (BallParticlenManager's twin for BallSkinManager.CurrentAISkinName).
+/// skin (BallSkinManager.CurrentAISkinName), both from BallParticlenManager, which must be
+/// initialised first.
 /// </summary>
 public class AIParticleManager : Singleton<AIParticleManager>
 {
     private GameObject _Particlen;
 
-    private GameObject _SmokeLittle;
-
-    private GameObject _SmokeBig;
-
-    private HashSet<string> particleSkinNames = new HashSet<string>();
-
-    /// <summary>
-    /// The skin table must be loaded before UpdateParticle reads it.
-    /// </summary>
     public void Init()
     {
-        LoadParticleSkinNames();
         UpdateParticle();
     }
 
@@ -37,7 +27,7 @@ public class AIParticleManager : Singleton<AIParticleManager>
     {
         get
         {
-            return _SmokeLittle;
+            return Singleton<BallParticlenManager>.Instance.SmokeLittle;
         }
     }
 
@@ -45,32 +35,20 @@ public class AIParticleManager : Singleton<AIParticleManager>
     {
         get
         {
-            return _SmokeBig;
+            return Singleton<BallParticlenManager>.Instance.SmokeBig;
         }
     }
 
     /// <summary>
-    /// Reloads the smoke prefabs and the AI skin's particle; called on every AI skin change.
+    /// Picks the AI skin's particle; called on every AI skin change. For a skin missing from the
+    /// skin table, the previous particle is kept.
     /// </summary>
     public void UpdateParticle()
     {
-        _SmokeLittle = ResourceUtils.GetParticle("Smoke_little");
-        _SmokeBig = ResourceUtils.GetParticle("Smoke_big");
-
-        string skinName = Singleton<BallSkinManager>.Instance.CurrentAISkinName;
-        // For a skin missing from the skin table, the previous particle is kept.
-        if (particleSkinNames.Contains(skinName))
+        GameObject particle = Singleton<BallParticlenManager>.Instance.GetBallParticleSystem(Singleton<BallSkinManager>.Instance.CurrentAISkinName);
+        if (particle != null)
         {
-            _Particlen = ResourceUtils.GetParticle(skinName);
-        }
-    }
-
-    private void LoadParticleSkinNames()
-    {
-        List<TBallSkinResModel> models = CSVModelManager.Instance.GetTBallSkinResModels();
-        foreach (var item in models)
-        {
-            particleSkinNames.Add(item.BallSkinName);
+            _Particlen = particle;
         }
     }
 }
