@@ -42,6 +42,11 @@ public class Host
             new GameObject("Platform_oc").AddComponent<PlatfromHelper>();
         }
         new GameObject("ExitGame").AddComponent<ExitGame>();
+        // GameController lives for the app, as Platform_oc does: composed on the first load only.
+        if (GameObject.Find("GameController") != null)
+        {
+            return;
+        }
 
         GameObject controllerObject = new GameObject("GameController");
         controllerObject.SetActive(false);

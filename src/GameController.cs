@@ -4,10 +4,12 @@ using BSKUtil;
 using LitJson;
 using RenveVel;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
-/// The scene's controller: on the first start of the app it sets the managers going, on every
-/// scene load it opens the first window, and it keeps the play state of a round.
+/// The game's controller, living for the app as the coroutine host of plain classes: on the first
+/// start of the app it sets the managers going, on every scene load it opens the first window,
+/// and it keeps the play state of a round.
 /// </summary>
 public class GameController : MonoSingleton<GameController>
 {
@@ -66,6 +68,12 @@ public class GameController : MonoSingleton<GameController>
     public bool IsCompelete()
     {
         return State == GameState.Complete;
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        DontDestroyOnLoad(gameObject);
     }
 
     void OnEnable()
@@ -273,7 +281,17 @@ public class GameController : MonoSingleton<GameController>
             launched = true;
             Launch();
         }
+        OnSceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+        SceneManager.sceneLoaded += OnSceneLoaded;
+    }
 
+    void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
+    private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+    {
         if (string.IsNullOrEmpty(TeamManager.Instance.CurrentTeamName))
         {
             WindowUtil.ShowNormalWindow("ChooseTeamView");
@@ -309,6 +327,15 @@ public class GameController : MonoSingleton<GameController>
         AILevelRecord.Instance.Init();
         FreeBallManager.Instance.Init();
         new AppsFlyerPlugin().Init();
+    }
+
+    /// <summary>
+    /// The AppLovin SDK sends its messages here (AppLovinAds names this object); the video
+    /// networks take them.
+    /// </summary>
+    void onAppLovinEventReceived(string ev)
+    {
+        RewardAdsManager.Instance.SendMsg(ev);
     }
 
     public void ChangeStateToStartUp()

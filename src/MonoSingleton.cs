@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Instance is the live component: the one that ran Awake, else one found in the scene, else one
-/// created on a new GameObject named after the type. A destroyed instance (after a scene load)
-/// counts as none, so the next lookup finds the new one.
+/// created on a new GameObject named after the type, which lives for the app. A destroyed instance
+/// (after a scene load) counts as none, so the next lookup finds the new one.
 /// </summary>
 public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -19,6 +19,7 @@ public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
                 if (_instance == null)
                 {
                     GameObject go = new GameObject(typeof(T).Name);
+                    DontDestroyOnLoad(go);
                     _instance = go.AddComponent<T>();
                 }
             }

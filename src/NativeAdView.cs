@@ -29,10 +29,12 @@ public class NativeAdView : MonoBehaviour
     }
 
     /// <summary>
-    /// Close button.
+    /// Close button: this view stands in for the chest (BigwinComponent), so its close hands on
+    /// as the chest's does.
     /// </summary>
     public void OnClickClose()
     {
+        Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
         WindowUtil.CloseWindow(gameObject);
     }
 }

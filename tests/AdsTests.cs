@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using RenveVel;
 using UnityEngine;
 using Xunit;
@@ -101,6 +102,11 @@ public class AdsTests
             game.Send("click BtnTeam");
             game.Send("click BtnChoose");
             game.Send("click BtnYes");
+            // HOME before the interstitial's first load, which waits 30 s.
+            game.Send("click BtnStart");
+            game.Send("wait 1");
+            game.Send("key escape");
+            game.Send("click ButtonHome");
             game.Send("click BtnStart");
             game.Send("wait 1");
             for (int revive = 0; revive < 2; revive++)
@@ -117,6 +123,15 @@ public class AdsTests
             string last = RunOut(game);
             Assert.Contains("  CoinText: 20", last);
             Assert.DoesNotContain("WATCH VIDEO", last);
+
+            // The interstitial loaded after all, and shows on the score screen or back home.
+            game.Send("wait 2");
+            game.Send("click BtnContinue");
+            game.Send("wait 3");
+            game.Send("click BtnHome");
+            game.Send("wait 3");
+            // The log comes over standard error, a little after the screen.
+            Assert.True(SpinWait.SpinUntil(() => game.Log.Contains("ironsource Interstitial ad closed"), 10000));
         }
     }
 
@@ -174,6 +189,34 @@ public class AdsTests
 
         Assert.False(whileShowing);
         Assert.True(manager.IsCanShow());
+    }
+
+    [Fact]
+    public void AppLovinVideoPaysAndEndsTheShow()
+    {
+        FreshData();
+        CommonDataManager.Instance.VideoSDKConfig = "[{\"name\":\"applovin\",\"placement_id\":\"applovin-key\",\"order\":1,\"enable\":true,\"need_reload\":true}]";
+        FieldInfo instance = typeof(Singleton<RewardAdsManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        object before = instance.GetValue(null);
+        RewardAdsManager manager = new RewardAdsManager();
+        instance.SetValue(null, manager);
+        try
+        {
+            Host.ComposeScene("Main");
+            manager.Init(GameController.Instance.gameObject);
+            Frames.StepUntil(manager.IsCanShow);
+            List<AdResult> answers = new List<AdResult>();
+
+            manager.ShowAd("saveme", (result, name) => answers.Add(result));
+            // The SDK's messages reach the network through GameController; the ad loads again.
+            Frames.StepUntil(manager.IsCanShow);
+
+            Assert.Equal(new[] { AdResult.AD_VIDEO_SUCCESS }, answers);
+        }
+        finally
+        {
+            instance.SetValue(null, before);
+        }
     }
 
     [Fact]

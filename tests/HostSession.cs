@@ -10,8 +10,15 @@ using System.Text;
 public sealed class HostSession : IDisposable
 {
     private readonly Process process;
+    private readonly StringBuilder log = new StringBuilder();
 
     public string DataDir { get; }
+
+    /// <summary>The game's log lines so far.</summary>
+    public string Log
+    {
+        get { lock (log) { return log.ToString(); } }
+    }
 
     /// <summary>What the host printed on start: the first screen.</summary>
     public string FirstScreen { get; }
@@ -28,8 +35,9 @@ public sealed class HostSession : IDisposable
         };
         start.Environment["GAME_DATA_DIR"] = DataDir;
         start.Environment["GAME_SERVER_URL"] = serverUrl ?? "http://127.0.0.1:9";
+        start.Environment["GAME_LOG"] = "1";
         process = Process.Start(start);
-        process.ErrorDataReceived += (sender, e) => { };
+        process.ErrorDataReceived += (sender, e) => { lock (log) { log.AppendLine(e.Data); } };
         process.BeginErrorReadLine();
         FirstScreen = ReadToPrompt();
     }

@@ -67,10 +67,16 @@ public class SkinTests
             Assert.Contains("CoinCount: 400", game.Send("click Button"));
             game.Send("click TryButton");
             Assert.Contains("[StartView]", game.Send("wait 2"));
+            // A second try in the same launch plays its video once the network has loaded again.
+            game.Send("wait 10");
+            game.Send("click BtnSkin");
+            game.Send("click Button");
+            game.Send("click TryButton");
+            Assert.Contains("[StartView]", game.Send("wait 2"));
             // OK keeps the saved skin, not the one tried.
             game.Send("click BtnSkin");
             game.Send("click BtnOK");
-            Assert.Equal(("basketball", 1), SavedSkin(dir));
+            Assert.Equal(("basketball", 2), SavedSkin(dir));
 
             game.Send("click BtnSkin");
             game.Send("click Button");
@@ -82,7 +88,7 @@ public class SkinTests
             Assert.Contains("closed [SkinView]", game.Send("wait 1"));
         }
 
-        Assert.Equal(("watermelon", 1), SavedSkin(dir));
+        Assert.Equal(("watermelon", 2), SavedSkin(dir));
         Assert.Equal(100, CommonDataManager.Instance.CoinCount);
     }
 

@@ -131,8 +131,8 @@ namespace UnityEngine
             }
         }
 
-        // The host's first load, at once: destroys the scene objects that are not DontDestroyOnLoad and calls
-        // SceneBuilder(name).
+        // The host's first load, at once: destroys the scene objects that are not DontDestroyOnLoad, calls
+        // SceneBuilder(name), then SceneManager.sceneLoaded.
         public static void LoadScene(string name)
         {
             DoLoadScene(name, true);
@@ -833,6 +833,7 @@ namespace UnityEngine
             try
             {
                 SceneBuilder(name);
+                SceneManager.OnSceneLoaded();
             }
             catch (Exception e)
             {
