@@ -109,7 +109,7 @@ public class Host
                 Engine.Run(float.Parse(argument, CultureInfo.InvariantCulture));
                 break;
             case "shot":
-                string shot = Shoot(argument == "in");
+                string shot = Shoot(argument);
                 if (shot != null)
                 {
                     return shot + "\n";
@@ -131,9 +131,9 @@ public class Host
 
     /// <summary>
     /// What the physics engine reports for the player's ball: through the ring and then the net,
-    /// or falling below the ring.
+    /// touching the nearest active star, or falling below the ring.
     /// </summary>
-    private string Shoot(bool goal)
+    private string Shoot(string kind)
     {
         // Physics runs after the objects made last frame have started.
         Engine.Step();
@@ -142,9 +142,20 @@ public class Host
         {
             return "no ball in play";
         }
+        if (kind == "star")
+        {
+            StarCollision star = NearestStar(ball.transform.position);
+            if (star == null)
+            {
+                return "no star in play";
+            }
+            star.gameObject.SendMessage("OnTriggerEnter2D", ball.GetComponent<Collider2D>());
+            Engine.Step();
+            return null;
+        }
         Rigidbody2D body = ball.GetComponent<Rigidbody2D>();
         body.velocity = new Vector2(0, -5);
-        if (goal)
+        if (kind == "in")
         {
             foreach (string trigger in new[] { "triggerRing", "triggerNet" })
             {
@@ -160,6 +171,27 @@ public class Host
         }
         Engine.Step();
         return null;
+    }
+
+    /// <summary>The active star nearest to that point; null when none shows.</summary>
+    private static StarCollision NearestStar(Vector3 from)
+    {
+        StarCollision nearest = null;
+        float best = float.MaxValue;
+        foreach (GameObject root in SceneRoots())
+        {
+            foreach (StarCollision star in root.GetComponentsInChildren<StarCollision>())
+            {
+                Vector3 d = star.transform.position - from;
+                float distance = d.x * d.x + d.y * d.y;
+                if (distance < best)
+                {
+                    best = distance;
+                    nearest = star;
+                }
+            }
+        }
+        return nearest;
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// Plays the game from typed commands: tap, click NAME, key escape, wait SECONDS, shot in,
-/// shot miss, net off, net on, show, quit.
+/// shot miss, shot star, net off, net on, show, quit.
 /// </summary>
 public static class Program
 {

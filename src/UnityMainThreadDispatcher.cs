@@ -1,12 +1,15 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Runs work handed over from other threads (SDK callbacks) on the main thread.
+/// Runs work handed over from other threads (SDK callbacks) on the main thread: a locked queue
+/// that Update drains each frame.
 /// </summary>
 public class UnityMainThreadDispatcher : MonoBehaviour
 {
+    private static readonly Queue<Action> _executionQueue = new Queue<Action>();
     private static UnityMainThreadDispatcher _instance;
 
     public static UnityMainThreadDispatcher Instance()
@@ -24,16 +27,30 @@ public class UnityMainThreadDispatcher : MonoBehaviour
         return _instance;
     }
 
+    void Update()
+    {
+        lock (_executionQueue)
+        {
+            while (_executionQueue.Count > 0)
+            {
+                _executionQueue.Dequeue().Invoke();
+            }
+        }
+    }
+
     /// <summary>
     /// Starts the coroutine on this object, on the main thread.
     /// </summary>
     public void Enqueue(IEnumerator action)
     {
-        Engine.Post(() => StartCoroutine(action));
+        Enqueue(() => { StartCoroutine(action); });
     }
 
     public void Enqueue(Action action)
     {
-        Engine.Post(action);
+        lock (_executionQueue)
+        {
+            _executionQueue.Enqueue(action);
+        }
     }
 }

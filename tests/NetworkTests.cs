@@ -82,6 +82,22 @@ public class NetworkTests : IClassFixture<GameServerFixture>
     }
 
     [Fact]
+    public void RequestMadeWithNoNetworkEndsInErrorUnsent()
+    {
+        ErrorState? failed = null;
+        Engine.InternetReachability = NetworkReachability.NotReachable;
+        NetworkManager.Instance.PostClassicScore("player-offline", 999, new GoalTimeModel(), response => { }, (state, msg) => failed = state);
+        Frames.StepUntil(() => failed != null);
+        Assert.Equal(ErrorState.Error, failed);
+
+        string board = null;
+        Engine.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        NetworkManager.Instance.ClassicLeaderboard("player-b", response => board = response);
+        Frames.StepUntil(() => board != null);
+        Assert.NotEqual(999, NetworkParser.ParseClassicLeaderboard(board));
+    }
+
+    [Fact]
     public void Status956MapsToBonusAlreadyGot()
     {
         using (RawListener listener = new RawListener("HTTP/1.1 956 Bonus Already Got\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"))

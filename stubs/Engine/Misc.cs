@@ -56,7 +56,7 @@ namespace UnityEngine
         }
     }
 
-    // Prints to stderr only when the environment variable UNITY_LOG is set.
+    // Prints to stderr only when the environment variable GAME_LOG is set.
     public static class Debug
     {
         public static void Log(object message)
@@ -71,7 +71,7 @@ namespace UnityEngine
 
         private static void Write(string prefix, object message)
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_LOG")))
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_LOG")))
             {
                 Console.Error.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
             }

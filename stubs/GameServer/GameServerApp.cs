@@ -35,8 +35,13 @@ namespace GameServer
             }
             builder.Logging.AddFilter("Microsoft.AspNetCore", LogLevel.Warning);
 
+            // The open event's title, description and rule: --event names a JSON file shaped as
+            // src/Resources/Configs/EventInfoTest.json; the classic event by default.
+            string eventFile = builder.Configuration["event"];
+            JsonObject eventInfo = eventFile == null ? ClassicEvent() : JsonNode.Parse(File.ReadAllText(eventFile))["current_event"].AsObject();
+
             WebApplication app = builder.Build();
-            GameStore store = new GameStore();
+            GameStore store = new GameStore(eventInfo);
 
             // User name, SNS bind, AppsFlyer info and user info all post here (signed).
             app.MapPost("/user/{userId}", async (string userId, HttpRequest request) =>
@@ -116,6 +121,23 @@ namespace GameServer
             });
 
             return app;
+        }
+
+        private static JsonObject ClassicEvent()
+        {
+            return new JsonObject
+            {
+                ["title"] = "Classic Challenge",
+                ["desc"] = "Score as many points as you can in classic mode.",
+                ["config"] = new JsonObject
+                {
+                    ["rule"] = new JsonObject
+                    {
+                        ["type"] = 1,
+                        ["message"] = "Classic mode: the best score of the week wins."
+                    }
+                }
+            };
         }
 
         private sealed class SignedBody
@@ -217,18 +239,24 @@ namespace GameServer
         }
 
         /// <summary>
-        /// All state, behind one lock. One classic mode event is open at a time: it starts an hour
-        /// before it is first asked for and ends a week after; once it has ended the next request
-        /// opens a new one the same way.
+        /// All state, behind one lock. One event is open at a time, with the given title,
+        /// description and rule: it starts an hour before it is first asked for and ends a week
+        /// after; once it has ended the next request opens a new one the same way.
         /// </summary>
         private sealed class GameStore
         {
             private readonly object sync = new object();
+            private readonly JsonObject eventInfo;
             private readonly Dictionary<string, UserRecord> users = new Dictionary<string, UserRecord>();
             private readonly Dictionary<string, ScoreRecord> classicScores = new Dictionary<string, ScoreRecord>();
             private readonly Dictionary<string, GameEvent> events = new Dictionary<string, GameEvent>();
             private readonly Dictionary<string, Dictionary<string, ScoreRecord>> eventScores = new Dictionary<string, Dictionary<string, ScoreRecord>>();
             private GameEvent openEvent;
+
+            public GameStore(JsonObject eventInfo)
+            {
+                this.eventInfo = eventInfo;
+            }
 
             private static long Now
             {
@@ -289,18 +317,19 @@ namespace GameServer
                 lock (sync)
                 {
                     GameEvent current = OpenEvent();
+                    JsonNode rule = eventInfo["config"]["rule"];
                     return new JsonObject
                     {
                         ["event_id"] = current.Id,
-                        ["title"] = "Classic Challenge",
-                        ["desc"] = "Score as many points as you can in classic mode.",
+                        ["title"] = eventInfo["title"].DeepClone(),
+                        ["desc"] = eventInfo["desc"].DeepClone(),
                         ["status"] = "open",
                         ["config"] = new JsonObject
                         {
                             ["rule"] = new JsonObject
                             {
-                                ["type"] = 1,
-                                ["message"] = "Classic mode: the best score of the week wins."
+                                ["type"] = rule["type"].DeepClone(),
+                                ["message"] = rule["message"].DeepClone()
                             }
                         },
                         ["start_timestamp"] = current.Start,

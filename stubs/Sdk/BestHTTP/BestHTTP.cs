@@ -1,4 +1,4 @@
-// Stand-in for BestHTTP (the Unity HTTP plugin): the members the game calls, over System.Net.Http.HttpClient, with callbacks posted to the engine's main thread.
+// Stand-in for BestHTTP (the Unity HTTP plugin): the members the game calls, over System.Net.Http.HttpClient, with callbacks posted to the engine's main thread; while Application.internetReachability reports no network a request ends in Error unsent.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -86,7 +86,7 @@ namespace BestHTTP
 
     /// <summary>
     /// One request. Send() runs it in the background; the callback runs once, on the engine's main
-    /// thread, with the final State.
+    /// thread, with the final State. With no network it is not sent and ends in Error.
     /// </summary>
     public class HTTPRequest
     {
@@ -167,6 +167,11 @@ namespace BestHTTP
                     return this;
                 }
                 state = HTTPRequestStates.Processing;
+            }
+            if (Application.internetReachability == NetworkReachability.NotReachable)
+            {
+                Finish(HTTPRequestStates.Error, null, new HttpRequestException("Network is unreachable"), null);
+                return this;
             }
             HttpClient client = HTTPManager.Client;
             TimeSpan timeout = HTTPManager.RequestTimeout;
