@@ -9,7 +9,7 @@ public class CSVLoader
     public CSVTable LoadCSV(string path)
     {
         CSVTable table = new CSVTable();
-        string[] lines = Resources.Load<TextAsset>(path).text.TrimStart('\uFEFF').Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
+        string[] lines = Resources.Load<TextAsset>(path).text.Split('\n');
         bool headerRead = false;
         foreach (string line in lines)
         {

@@ -22,7 +22,7 @@ public enum AdventureMode
 }
 
 /// <summary>
-/// Side of a backboard. The player shoots at the left one.
+/// Side of a backboard. Player has the value of Left: the player's side of the court.
 /// </summary>
 public enum RingBoardSide
 {

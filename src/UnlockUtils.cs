@@ -6,7 +6,7 @@ public static class UnlockUtils
 
     /// <summary>
     /// The active entry of the remote mode_unlock list (UserDataManager.UserConfig.ModeUnlocks, set
-    /// at sign-up) whose target is "pvp" (any case); null when there is none, so PvP is open.
+    /// at sign-up) whose target is "pvp"; null when there is none, so PvP is open.
     /// </summary>
     public static RemoteConfig.UnlockCondition PvPModeUnlockCondiction()
     {
@@ -17,7 +17,7 @@ public static class UnlockUtils
         }
         foreach (RemoteConfig.UnlockCondition condition in config.ModeUnlocks)
         {
-            if (condition.active && string.Equals(condition.target, TARGET_PVP, System.StringComparison.OrdinalIgnoreCase))
+            if (condition.active && condition.target == TARGET_PVP)
             {
                 return condition;
             }
@@ -39,8 +39,7 @@ public static class UnlockUtils
         };
     }
 
-    // The condition names a CommonDataManager counter by its saved key: "play_count" = TotalPlayCount,
-    // "solo_count" = SoloPlayCount, "pvp_count" = PvPPlayCount, "adventure_count" = AdventurePlayCount;
+    // The condition names a CommonDataManager counter by its saved key: "play_count" = TotalPlayCount;
     // any other name counts 0.
     private static int CurrentValue(string condition)
     {
@@ -49,12 +48,6 @@ public static class UnlockUtils
         {
             case "play_count":
                 return data.TotalPlayCount;
-            case "solo_count":
-                return data.SoloPlayCount;
-            case "pvp_count":
-                return data.PvPPlayCount;
-            case "adventure_count":
-                return data.AdventurePlayCount;
             default:
                 Logger.E("unknown unlock condition: " + condition, "UnlockUtils");
                 return 0;

@@ -1,11 +1,10 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using RenveVel;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 public class AdsTests
 {
@@ -49,12 +48,6 @@ public class AdsTests
             Shows++;
             Result = result;
         }
-    }
-
-    private static void FreshData()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("ads-test").FullName);
-        Engine.Reset();
     }
 
     /// <summary>

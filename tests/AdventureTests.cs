@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using RenveVel;
 using UnityEngine;
 using Xunit;
@@ -8,8 +6,7 @@ public class AdventureTests
 {
     private static AdventureManager FreshManager()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("adventure-test").FullName);
-        Engine.Reset();
+        TestData.FreshData();
         return new AdventureManager();
     }
 

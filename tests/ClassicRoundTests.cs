@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using BSKCore;
 using RenveVel;
 using UnityEngine;
@@ -48,9 +47,8 @@ public class ClassicRoundTests
     // The host's scene on a fresh engine with its own data folder; the round scores with setting.
     private static GameController FreshScene(GoalSetting setting)
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("classic-test").FullName);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
-        Engine.Reset();
+        TestData.FreshData();
         Host.ComposeScene("Main");
         Engine.Step();
         UserDataManager.Instance.CurrentPattern = BSKGameModel.Classic;
@@ -216,8 +214,7 @@ public class ClassicRoundTests
     // The bundled reborn rules: score tiers from 0, 20, 50 and 100.
     private static void RebornRules()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("classic-test").FullName);
-        Engine.Reset();
+        TestData.FreshData();
         CommonDataManager.Instance.CoinConfig = "{\"chest_coin\":[20,40,60],\"video_reward_coin\":50,\"video_reward_interval\":60,"
             + "\"video_reward_limit\":5,\"tip_popup_interval\":3,\"reborn_count_down\":5,\"reborn_cost_range\":[0,20,50,100],"
             + "\"reborn_cost_value\":[20,40,60,100],\"reborn_challenge_cost\":30,\"reborn_video_limit\":2,\"reborn_limit\":3,"
@@ -257,7 +254,7 @@ public class ClassicRoundTests
     [Fact]
     public void ClassicRecordsKeepTheBestAndTheNewest()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("classic-test").FullName);
+        TestData.FreshData();
         foreach (int score in new[] { 5, 9, 3, 7 })
         {
             GameRecordManager.Instance.SaveClassicGameRecord(new ClassicGameRecord { PlayScore = score });

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using BSKCore;
 using RenveVel;
@@ -36,21 +34,23 @@ public class CoinTests
         Assert.Contains("CoinLab: 20", game.Send("wait 3"));
         Assert.Contains("closed [BigWinView]", game.Send("click BtnOk"));
 
-        // The second round's score view plays its video; after it the third round offers the
-        // free chest, which shows the balance.
+        // The second round's score view plays its video; after it the third round, whose slot is
+        // the interstitial, offers the free chest (the day's second, ×40). Unlike the score view's
+        // chest it holds no step of the queue, so the free-ball offer opens with it.
         game.Send("click BtnNoThanks");
         game.Send("click BtnYes");
         PlayRound(game);
         game.Send("wait 3");
         game.Send("click BtnNoThanks");
         game.Send("click BtnYes");
-        Assert.Contains("CoinLab: 20", PlayRound(game));
+        string third = PlayRound(game);
+        Assert.Contains("IncreasedLab: ×40", third);
+        Assert.Contains("[RandomSkinUnlockDialog]", third);
     }
 
     private static void FreshData()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("coin-test").FullName);
-        Engine.Reset();
+        TestData.FreshData();
         CommonDataManager.Instance.DailyAdDisplayConfigReset = false;
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,9 +11,8 @@ public class EventTests
 {
     private static void FreshEngine(string serverUrl)
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("event-test").FullName);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", serverUrl);
-        Engine.Reset();
+        TestData.FreshData();
         NetworkManager.Instance.Init();
     }
 
@@ -32,10 +30,8 @@ public class EventTests
         try
         {
             string url = app.Urls.First();
-            string dataDir = Directory.CreateTempSubdirectory("event-host").FullName;
+            string dataDir = TestData.FreshData();
             // Three rounds played before: the event opens.
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Engine.Reset();
             CommonDataManager.Instance.TotalPlayCount = 3;
 
             using (HostSession game = new HostSession(dataDir, url))

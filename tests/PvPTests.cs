@@ -1,19 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using RenveVel;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 public class PvPTests
 {
-    private static void FreshData()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("pvp-test").FullName);
-        Engine.Reset();
-    }
-
     private static List<AILevelRecord> SavedAILevels()
     {
         return LitJson.JsonMapper.ToObject<List<AILevelRecord>>(PlayerPrefs.GetString("ai_record"));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using RenveVel;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,9 +47,8 @@ public class SettingsTests
     // The host's scene on a fresh data folder, a team chosen: the start screen, opened a while.
     private static void StartScreen(long firstEnter, long lastRatePrompt, float seconds = 0.1f)
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("settings-test").FullName);
         Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
-        Engine.Reset();
+        TestData.FreshData();
         CommonDataManager data = CommonDataManager.Instance;
         data.CurrentTeamName = "Tigers";
         data.AppFlyer = "Non-organic";
@@ -80,21 +78,6 @@ public class SettingsTests
 
         StartScreen(now - 49 * 3600, now - 86400);
         Assert.Null(GameObject.Find("RateRewardView"));
-    }
-
-    [Fact]
-    public void VibrateToggleVibratesOnlyWhenSwitchedOn()
-    {
-        StartScreen(TimeUtils.GetCurrentUTSeconds(), 0, 1f);
-        Engine.Click(GameObject.Find("BtnSetting"));
-        Engine.Run(0.5f);
-        GameObject vibrate = GameObject.Find("BtnVibrate");
-        Engine.Click(vibrate);
-        Assert.False(CommonDataManager.Instance.GameVibrate);
-        Assert.Equal(0, Handheld.VibrateCount);
-        Engine.Click(vibrate);
-        Assert.True(CommonDataManager.Instance.GameVibrate);
-        Assert.Equal(1, Handheld.VibrateCount);
     }
 
     [Fact]

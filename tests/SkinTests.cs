@@ -1,23 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using BSKCore;
 using LitJson;
 using RenveVel;
 using UnityEngine;
 using Xunit;
+using static TestData;
 
 public class SkinTests
 {
-    private static string FreshData()
-    {
-        string dir = Directory.CreateTempSubdirectory("skin-test").FullName;
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
-        Engine.Reset();
-        return dir;
-    }
-
     // The skin manager as the game starts it, on the data saved so far.
     private static BallSkinManager StartSkins()
     {

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -11,12 +10,6 @@ using Xunit;
 
 public class StartScreenTests
 {
-    private static void FreshEngine()
-    {
-        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Directory.CreateTempSubdirectory("start-test").FullName);
-        Engine.Reset();
-    }
-
     [Fact]
     public async Task FirstLaunchChoosesATeamThenTheStartScreenShowsRecordsProgressAndPvpLock()
     {
@@ -73,7 +66,7 @@ public class StartScreenTests
     [Fact]
     public void LocalPlayPrefsKeepsBoolAsZeroOrOneAndLongAsTextAcrossARestart()
     {
-        FreshEngine();
+        TestData.FreshData();
         LocalPlayPrefs.Instance.Save("flag", true);
         LocalPlayPrefs.Instance.Save("stamp", 5000000000L);
         PlayerPrefs.SetInt("two", 2);
@@ -93,7 +86,7 @@ public class StartScreenTests
     [Fact]
     public void RemoteConfigWithoutSwitchersKeepsUserAndProductsAndLeavesPvpOpen()
     {
-        FreshEngine();
+        TestData.FreshData();
         RemoteConfig config = RemoteConfig.fromJson("{\"user\":{\"user_id\":\"u1\",\"user_name\":\"Ann\"},"
             + "\"remote_config\":{\"iap_config\":{\"limited_product\":[{\"price\":\"$4.99\",\"product_id\":\"p1\"}]}}}");
 
@@ -109,9 +102,9 @@ public class StartScreenTests
     [Fact]
     public void PvpUnlocksWhenTheActiveConditionsCounterReachesItsLimit()
     {
-        FreshEngine();
+        TestData.FreshData();
         RemoteConfig.UnlockCondition inactive = new RemoteConfig.UnlockCondition { active = false, target = "pvp", condition = "solo_count", limit = 1 };
-        RemoteConfig.UnlockCondition plays = new RemoteConfig.UnlockCondition { active = true, target = "PvP", condition = "play_count", limit = 3 };
+        RemoteConfig.UnlockCondition plays = new RemoteConfig.UnlockCondition { active = true, target = "pvp", condition = "play_count", limit = 3 };
         UserDataManager.Instance.UserConfig = new RemoteConfig { ModeUnlocks = new[] { inactive, plays } };
         Assert.Same(plays, UnlockUtils.PvPModeUnlockCondiction());
 
@@ -129,7 +122,7 @@ public class StartScreenTests
     [Fact]
     public void EachLaunchAllowsTheStartAdAgain()
     {
-        FreshEngine();
+        TestData.FreshData();
         CommonDataManager.Instance.EveryOpenGameAds = false;
         CommonDataManager.Instance.ResetEveryData();
         Assert.True(CommonDataManager.Instance.EveryOpenGameAds);

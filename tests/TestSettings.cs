@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -21,5 +22,19 @@ public static class Frames
             Engine.Step();
             Thread.Sleep(5);
         }
+    }
+}
+
+public static class TestData
+{
+    /// <summary>
+    /// Points GAME_DATA_DIR at a new empty folder and resets the engine over it; returns the folder.
+    /// </summary>
+    public static string FreshData()
+    {
+        string dir = Directory.CreateTempSubdirectory("basketball-test").FullName;
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
+        Engine.Reset();
+        return dir;
     }
 }

@@ -6,8 +6,7 @@ namespace BSKCore
 {
     /// <summary>
     /// The one notification bus. Listeners are called in the order they were added; a send works on
-    /// a copy of the list, so a listener may add or remove listeners (itself too) while it runs. A
-    /// listener whose MonoBehaviour has been destroyed is skipped.
+    /// a copy of the list, so a listener may add or remove listeners (itself too) while it runs.
     /// </summary>
     public class NotificationController : Singleton<NotificationController>
     {
@@ -22,9 +21,6 @@ namespace BSKCore
 
         private readonly Dictionary<uint, List<Action<Notification>>> listeners = new Dictionary<uint, List<Action<Notification>>>();
 
-        /// <summary>
-        /// Adding the same handler twice for one id keeps a single entry.
-        /// </summary>
         public void AddNotificationListener(uint id, Action<Notification> listener)
         {
             List<Action<Notification>> list;
@@ -33,10 +29,7 @@ namespace BSKCore
                 list = new List<Action<Notification>>();
                 listeners[id] = list;
             }
-            if (!list.Contains(listener))
-            {
-                list.Add(listener);
-            }
+            list.Add(listener);
         }
 
         public void RemoveEventListener(uint id, Action<Notification> listener)
@@ -71,11 +64,6 @@ namespace BSKCore
             Notification notification = new Notification(sender, param);
             foreach (Action<Notification> listener in list.ToArray())
             {
-                MonoBehaviour target = listener.Target as MonoBehaviour;
-                if (listener.Target is MonoBehaviour && target == null)
-                {
-                    continue;
-                }
                 listener(notification);
             }
         }

@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Globalization;
 
 namespace LitJson
 {
@@ -18,7 +17,7 @@ namespace LitJson
         }
 
         /// <summary>
-        /// The number at key as an int (a numeric string is parsed); 0 when absent or not a number.
+        /// The int at key; 0 when absent or not an int.
         /// </summary>
         public static int ParseInt(this JsonData data, string key)
         {
@@ -34,19 +33,6 @@ namespace LitJson
             if (value.IsInt)
             {
                 return (int)value;
-            }
-            if (value.IsLong)
-            {
-                return (int)(long)value;
-            }
-            if (value.IsDouble)
-            {
-                return (int)(double)value;
-            }
-            int parsed;
-            if (value.IsString && int.TryParse((string)value, NumberStyles.Integer, CultureInfo.InvariantCulture, out parsed))
-            {
-                return parsed;
             }
             return 0;
         }

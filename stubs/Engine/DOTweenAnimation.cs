@@ -1,6 +1,5 @@
-// Stand-in for DOTween Pro's DOTweenAnimation component: it holds no animation of its own; a restart is
-// only counted (restartCount), so callers and tests can see that it happened.
-using System;
+// Stand-in for DOTween Pro's DOTweenAnimation component: it holds no animation of its own; a restart does
+// nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,12 +11,8 @@ namespace DG.Tweening
 
         public string id = "";
 
-        [field: NonSerialized]
-        public int restartCount { get; private set; }
-
         public void DORestart()
         {
-            restartCount++;
         }
 
         public void DOPause()

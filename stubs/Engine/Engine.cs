@@ -216,7 +216,6 @@ namespace UnityEngine
             PlayerPrefs.ResetCache();
             Resources.ClearCache();
             Random.Reseed();
-            Handheld.VibrateCount = 0;
             QuitRequested = false;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             SceneManager.activeSceneName = "";

@@ -193,12 +193,8 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        // How many times Vibrate was called (for the host and tests).
-        public static int VibrateCount { get; internal set; }
-
         public static void Vibrate()
         {
-            VibrateCount++;
         }
     }
 

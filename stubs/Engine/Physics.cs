@@ -41,7 +41,6 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
     }
 
     public sealed class CapsuleCollider2D : Collider2D
