@@ -34,8 +34,9 @@ public abstract class BaseScoreView : MonoBehaviour {
         LogEvent();
         BeforeCommonAction();
 
-        // Order: ad, reconnect prompt, new skins, free ball, then new skins again so skins
-        // unlocked by the free ball are also shown.
+        // Order: free chest, ad, reconnect prompt, new skins, free ball, then new skins again so
+        // skins unlocked by the free ball are also shown.
+        AddAction(CheckFreeChest);
         AddAction(ShowAd);
         AddAction(CheckNetworkConnection);
         AddAction(CheckNewSkin);
@@ -43,7 +44,6 @@ public abstract class BaseScoreView : MonoBehaviour {
         AddAction(CheckNewSkin);
         // Subclasses append or insert extra steps here before the queue starts.
         AfterCommonAction();
-        Singleton<FreeChestManager>.Instance.tryToShowFreeChestAfterGameOver();
         PerformNextAction();
     }
 
@@ -74,6 +74,13 @@ public abstract class BaseScoreView : MonoBehaviour {
                 actions.Add(action);
             }
         }
+    }
+
+    /// <summary>
+    /// The free chest hands on when it is done; with no chest to show, at once.
+    /// </summary>
+    private void CheckFreeChest() {
+        Singleton<FreeChestManager>.Instance.tryToShowFreeChestAfterGameOver(PerformNextAction);
     }
 
     private void ShowAd() {

@@ -77,6 +77,11 @@ public class FreeChestManager : Singleton<FreeChestManager>
             Debug.Log("will show free chest when backing home ");
             showFreeChest(callback);
         }
+        else if (callback != null)
+        {
+            // No chest shows: the caller goes on at once.
+            callback();
+        }
     }
 
     public void didFinishWatchingVideo()

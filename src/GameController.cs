@@ -121,6 +121,10 @@ public class GameController : MonoSingleton<GameController>
         }
     }
 
+    // A goal within NoGoalTime of the last one is its repeat, as BaseShootController ignores it.
+    private const float NoGoalTime = 0.5f;
+    private float lastGoalTime;
+
     /// <summary>
     /// A goal of the player's ball refills the clock (a PvP match and an adventure level keep
     /// their own), counts, and sounds: a clean goal (no more hits than MaxCollideCount) has its
@@ -128,6 +132,11 @@ public class GameController : MonoSingleton<GameController>
     /// </summary>
     private void OnGoal(Notification notific)
     {
+        if (Time.time - lastGoalTime <= NoGoalTime)
+        {
+            return;
+        }
+        lastGoalTime = Time.time;
         if (notific.sender.tag != Ball.TAG_PLAYER)
         {
             return;
@@ -322,6 +331,11 @@ public class GameController : MonoSingleton<GameController>
         if (State == GameState.StartUp)
         {
             RefillClock();
+        }
+        // Play resumed from Pause resumes the environment audio that the pause paused.
+        else if (State == GameState.Pause)
+        {
+            SoundController.Instance.ResumeEnvrionmentAudio();
         }
         State = GameState.Play;
     }

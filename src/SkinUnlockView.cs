@@ -27,7 +27,7 @@ public class SkinUnlockView : BaseDialog
             BallSkinModel = ballSkinModel;
             skinImage.sprite = ballSkinModel.BallSprite;
             descText.text = ballSkinModel.Description;
-            // Content starts at zero scale, presumably for an open animation to grow it.
+            // Content starts at zero scale; the view's open animation grows it back.
             _ContentView.transform.localScale = Vector3.zero;
             Singleton<CommonDataManager>.Instance.HasNewSkin = true;
             gameObject.SetActive(true);

@@ -449,6 +449,11 @@ public class StartView : MonoBehaviour
     {
         WindowUtil.ShowPopUpWindow("EventDialog");
     }
+
+    public void OpenBuyCoins()
+    {
+        WindowUtil.ShowPopUpWindow("BuyCoinsView", -1, true);
+    }
     
 
     public void EnterNormal()

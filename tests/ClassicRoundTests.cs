@@ -33,13 +33,20 @@ public class ClassicRoundTests
         Assert.Contains("TxtScorePlus: +5", buzzer);
         Assert.Contains("TxtBallPlus: Buzzer Beater!", buzzer);
 
-        // Out of time again, the missed last shot opens the revive offer.
+        // Out of time again, the missed last shot opens the revive offer: a video revive, then
+        // out of time once more.
         game.Send("wait 11");
         Assert.Contains("[SaveMeDialog]", game.Send("shot miss"));
+        game.Send("wait 1.5");
+        game.Send("click BtnRevive");
+        game.Send("wait 13");
+        game.Send("shot miss");
         game.Send("wait 1.5");
         string end = game.Send("click BtnContinue");
         Assert.Contains("closed [SaveMeDialog]", end);
         Assert.Contains("TxtScore: 9", end);
+        // After the video the free chest shows; the score view's own chest waits its turn.
+        Assert.Equal(2, end.Split("[BigWinView]").Length);
 
         string home = game.Send("click BtnHome") + game.Send("wait 1");
         Assert.Contains("BestScore: 9", home);
@@ -173,6 +180,9 @@ public class ClassicRoundTests
         controller.ChangeStateToPlay();
         Engine.Run(9);
         NotificationController.Instance.SendNotification((uint)NotificationTypes.GAME_SCORE, ball.gameObject);
+        // The repeat of the goal within NoGoalTime does not count.
+        NotificationController.Instance.SendNotification((uint)NotificationTypes.GAME_SCORE, ball.gameObject);
+        Assert.Equal(1, CommonDataManager.Instance.GoalsNum);
         Engine.Run(9);
         Assert.True(controller.IsPlaying);
         Engine.Run(1.1f);

@@ -72,18 +72,20 @@ public class PvPTests
     {
         FreshData();
         AILevelRecord.Instance.Init();
-        AILevelRecord.Instance.UpdateAILevelRecord(3, 1);
-        AILevelRecord.Instance.UpdateAILevelRecord(3, 1);
-        AILevelRecord.Instance.UpdateAILevelRecord(3, 0);
-        AILevelRecord.Instance.UpdateAILevelRecord(3, 2);
+        AILevelRecord.Instance.UpdateAILevelRecord(8, 1);
+        AILevelRecord.Instance.UpdateAILevelRecord(8, 1);
+        AILevelRecord.Instance.UpdateAILevelRecord(8, 0);
+        AILevelRecord.Instance.UpdateAILevelRecord(8, 2);
         AILevelRecord.Instance.Init();
 
         List<AILevelRecord> levels = SavedAILevels();
         Assert.Equal(10, levels.Count);
-        Assert.Equal(3, levels[2].aiLevel);
-        Assert.Equal(2, levels[2].winCount);
-        Assert.Equal(2, levels[2].failCount);
-        Assert.Equal(0.5, levels[2].winRate);
+        Assert.Equal(8, levels[7].aiLevel);
+        Assert.Equal(2, levels[7].winCount);
+        Assert.Equal(2, levels[7].failCount);
+        Assert.Equal(0.5, levels[7].winRate);
+        // The AI of that level finds its row of probabilities.
+        Assert.Contains(CSVModelManager.Instance.GetAILevel(), model => model.aiLevel == 8);
         Assert.Equal(0, levels[1].winCount + levels[1].failCount);
     }
 }

@@ -1,7 +1,9 @@
-// Stand-in for DOTween Pro's DOTweenAnimation component: it holds no animation of its own; a restart is
-// only counted (restartCount), so callers and tests can see that it happened.
+// Stand-in for DOTween Pro's DOTweenAnimation component: of the animation types only Scale plays (to
+// endValueV3 over duration, made on Awake as with autoPlay, from the scale it has when it first runs); a
+// restart is only counted (restartCount), so callers and tests can see that it happened.
 using System;
 using System.Collections.Generic;
+using DG.Tweening.Core;
 using UnityEngine;
 
 namespace DG.Tweening
@@ -11,6 +13,12 @@ namespace DG.Tweening
         private static readonly List<DOTweenAnimation> s_Live = new List<DOTweenAnimation>();
 
         public string id = "";
+
+        public DOTweenAnimationType animationType;
+
+        public float duration = 1f;
+
+        public Vector3 endValueV3;
 
         [field: NonSerialized]
         public int restartCount { get; private set; }
@@ -40,11 +48,24 @@ namespace DG.Tweening
         private void Awake()
         {
             s_Live.Add(this);
+            if (animationType == DOTweenAnimationType.Scale)
+            {
+                transform.DOScale(endValueV3, duration);
+            }
         }
 
         private void OnDestroy()
         {
             s_Live.Remove(this);
         }
+    }
+}
+
+namespace DG.Tweening.Core
+{
+    public enum DOTweenAnimationType
+    {
+        None,
+        Scale
     }
 }
