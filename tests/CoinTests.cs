@@ -35,8 +35,8 @@ public class CoinTests
         Assert.Contains("closed [BigWinView]", game.Send("click BtnOk"));
 
         // The second round's score view plays its video; after it the third round, whose slot is
-        // the interstitial, offers the free chest (the day's second, ×40). Unlike the score view's
-        // chest it holds no step of the queue, so the free-ball offer opens with it.
+        // the interstitial, offers the free chest (the day's second, ×40). It is a step of the
+        // queue, so the free-ball offer waits for it.
         game.Send("click BtnNoThanks");
         game.Send("click BtnYes");
         PlayRound(game);
@@ -45,7 +45,7 @@ public class CoinTests
         game.Send("click BtnYes");
         string third = PlayRound(game);
         Assert.Contains("IncreasedLab: ×40", third);
-        Assert.Contains("[RandomSkinUnlockDialog]", third);
+        Assert.DoesNotContain("[RandomSkinUnlockDialog]", third);
     }
 
     private static void FreshData()
