@@ -57,8 +57,8 @@ public class Ball : MonoBehaviour
     /// </summary>
     const float Delta_Collider_Time = 0.1f;
     /// <summary>
-    /// passedRing and passedNet must both be set while falling before a goal counts; SetGoaled
-    /// clears all three flags.
+    /// passedRing and passedNet must both be set while falling before a goal counts, and upNet (the
+    /// ball rose through the ring) must not be; SetGoaled and each tap clear all three flags.
     /// </summary>
     private bool passedRing = false;    //无进球判断
     private bool passedNet = false;     //无进球判断
@@ -111,12 +111,14 @@ public class Ball : MonoBehaviour
             }
         }
 
-        // Each tap starts a new throw, so the peak height is reset to the current height.
+        // Each tap starts a new throw, so the peak height is reset to the current height and the
+        // pass flags of the last throw are cleared.
         if (MonoSingleton<GameController>.Instance.IsPlaying)
         {
             if (Input.GetMouseButtonDown(0))
             {
                 maxHeight = transform.localPosition.y;
+                passedNet = passedRing = upNet = false;
             }
         }
 
@@ -190,7 +192,7 @@ public class Ball : MonoBehaviour
 
         _BallRigidbody2D = GetComponent<Rigidbody2D>();
         goalSetting.Initialize();
-        maxHeight = transform.position.y;
+        maxHeight = transform.localPosition.y;
     }
 
     #region 炫球初始化
@@ -341,7 +343,7 @@ public class Ball : MonoBehaviour
         {
             case TRIGGER_RING:
                 // Falling through the ring counts as passing it. Rising through it from below sets
-                // upNet instead.
+                // upNet instead, and no goal counts until the next throw.
                 if (_BallRigidbody2D.velocity.y <= 0)
                 {
                     passedRing = true;
@@ -362,7 +364,7 @@ public class Ball : MonoBehaviour
                     // Drag proportional to speed slows the ball in the net. At speed 10 the drag
                     // is 4.
                     _BallRigidbody2D.drag = (_BallRigidbody2D.velocity.magnitude * 2 / 5);
-                    if (passedRing && passedNet)
+                    if (passedRing && passedNet && !upNet)
                     {
                         SetGoaled();
                         // A goal scored after the game counts as complete puts the state back to

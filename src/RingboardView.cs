@@ -308,6 +308,10 @@ public class RingboardView
             }
         }
         ringboard.SetActive(true);
+        if (enterCallback != null)
+        {
+            enterCallback(side, RingBoardState.Enter);
+        }
     }
 
     /// <summary>
@@ -334,6 +338,10 @@ public class RingboardView
             ringboard.transform.localPosition = new Vector3(originPosition.x, ringboard.transform.localPosition.y);
             ring.transform.localPosition = ringOriginPos;
             ringboard.SetActive(false);
+            if (enterCallback != null)
+            {
+                enterCallback(side, RingBoardState.Exit);
+            }
         });
     }
 

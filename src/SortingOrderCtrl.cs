@@ -40,12 +40,12 @@ public class SortingOrderCtrl : MonoBehaviour {
             tempCanvas.overrideSorting = true;
             tempCanvas.sortingOrder = order;
         } else {
+            // Renderer is abstract and cannot be added: an object without one has no order to raise.
             Renderer render = this.GetComponent<Renderer>();
-            if (render == null) {
-                render = gameObject.AddComponent<Renderer>();
+            if (render != null) {
+                originOrder = render.sortingOrder;
+                render.sortingOrder = order;
             }
-            originOrder = render.sortingOrder;
-            render.sortingOrder = order;
             if (gameObject.GetComponent<ParticleSystem>() != null) {
                 gameObject.SetActive(true);
             }
@@ -74,10 +74,9 @@ public class SortingOrderCtrl : MonoBehaviour {
                 gameObject.SetActive(false);
             }
             Renderer render = this.GetComponent<Renderer>();
-            if (render == null) {
-                render = gameObject.AddComponent<Renderer>();
+            if (render != null) {
+                render.sortingOrder = originOrder;
             }
-            render.sortingOrder = originOrder;
         }
         gameObject.SetActive(false);
     }

@@ -274,6 +274,9 @@ public class StartView : MonoBehaviour
         // The stagger grows with index: item 1 moves in 0.12 s and item 2 in 0.24 s, so the second
         // item arrives later.
         float t = index * 0.12f;
+        // A slide still running is finished first (a pending hide completes), so the rest position
+        // is read, not a mid-slide one.
+        DOTween.Kill(transform, true);
         Vector3 initPosition = transform.localPosition;
         if (show)
         {
@@ -313,6 +316,7 @@ public class StartView : MonoBehaviour
         bool vibrate = CommonDataManager.Instance.GameVibrate;
         vibrate = !vibrate;
         /* 竖直跳动动画      */
+        DOTween.Kill(_VibrateImg.transform, true);
         _VibrateImg.transform.DOLocalMoveY(_VibrateImg.transform.localPosition.y - 10, 0.15f).SetLoops(2, LoopType.Yoyo);
         _VibrateImg.color = vibrate ? ActiveColor : UnactiveColor;
         CommonDataManager.Instance.GameVibrate = vibrate;

@@ -51,6 +51,47 @@ public class ClassicRoundTests
         Assert.Contains("BestScore: 9", home);
     }
 
+    // A trigger of the hoop, as physics reports it for the player's ball moving up or down.
+    private static void Through(GameObject ball, string trigger, float velocityY)
+    {
+        ball.GetComponent<Rigidbody2D>().velocity = new Vector2(0, velocityY);
+        ball.SendMessage("OnTriggerEnter2D", new GameObject(trigger).AddComponent<CircleCollider2D>());
+    }
+
+    [Fact]
+    public void ATapThrowsTheBallAndOnlyAThrowFallingThroughRingAndNetScores()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:9");
+        TestData.FreshData();
+        CommonDataManager.Instance.CurrentTeamName = "Tigers";
+        Host host = new Host();
+        host.Start();
+        host.Execute("click BtnStart");
+        host.Execute("wait 1");
+        GameObject ball = GameObject.FindGameObjectWithTag(Ball.TAG_PLAYER);
+        GoalSetting score = GameController.Instance.playerGoalSetting;
+
+        host.Execute("tap");
+        Assert.Equal(new Vector2(4.7f, 18), ball.GetComponent<Rigidbody2D>().velocity);
+
+        // Through the ring, out over the rim; the next throw touches the net while falling.
+        Through(ball, "triggerRing", -5);
+        host.Execute("tap");
+        Through(ball, "triggerNet", -5);
+        // Up through net and ring from below, then back down through them.
+        Through(ball, "triggerNet", 5);
+        Through(ball, "triggerRing", 5);
+        Through(ball, "triggerRing", -5);
+        Through(ball, "triggerNet", -5);
+        Assert.Equal(0, score.currentScore);
+
+        host.Execute("wait 1");
+        host.Execute("tap");
+        Through(ball, "triggerRing", -5);
+        Through(ball, "triggerNet", -5);
+        Assert.Equal(2, score.currentScore);
+    }
+
     // The host's scene on a fresh engine with its own data folder; the round scores with setting.
     private static GameController FreshScene(GoalSetting setting)
     {

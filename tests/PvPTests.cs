@@ -62,6 +62,19 @@ public class PvPTests
     }
 
     [Fact]
+    public void AWinIsAPlayerScoreAboveTheAIs()
+    {
+        FreshData();
+        Host.ComposeScene("Main");
+        GameController.Instance.playerGoalSetting.currentScore = 5;
+        GameController.Instance.aiGoalSetting.currentScore = 4;
+        ScoreController scores = new ScoreController();
+        Assert.True(scores.IsWin);
+        GameController.Instance.aiGoalSetting.currentScore = 5;
+        Assert.False(scores.IsWin);
+    }
+
+    [Fact]
     public void AILevelWinRateCountsAnythingButAnAIWinAsAFailAndSurvivesTheNextLaunch()
     {
         FreshData();

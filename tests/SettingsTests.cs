@@ -81,6 +81,25 @@ public class SettingsTests
     }
 
     [Fact]
+    public void SettingsToggledAgainMidSlideShowTheItemsAtTheirPlace()
+    {
+        StartScreen(TimeUtils.GetCurrentUTSeconds(), 0, 1f);
+        GameObject toggle = GameObject.Find("BtnSetting");
+        Transform vibrate = toggle.transform.parent.Find("BtnVibrate");
+        vibrate.localPosition = new Vector3(0, 100, 0);
+
+        // Open, close before the slide ends, open again before the closing slide ends.
+        Engine.Click(toggle);
+        Engine.Run(0.05f);
+        Engine.Click(toggle);
+        Engine.Run(0.05f);
+        Engine.Click(toggle);
+        Engine.Run(0.5f);
+        Assert.True(vibrate.gameObject.activeSelf);
+        Assert.Equal(100f, vibrate.localPosition.y);
+    }
+
+    [Fact]
     public void NoAdsPurchaseAnsweredUnpaidGrantsNothing()
     {
         StartScreen(TimeUtils.GetCurrentUTSeconds(), 0, 1f);

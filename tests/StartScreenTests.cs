@@ -64,6 +64,31 @@ public class StartScreenTests
     }
 
     [Fact]
+    public async Task ALoginAfterTheStartScreenOpenedShowsTheEventGuideOnce()
+    {
+        var app = GameServer.GameServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" });
+        await app.StartAsync();
+        try
+        {
+            // A later launch: the start screen loads the event, then the sign-up answers.
+            string dataDir = TestData.FreshData();
+            CommonDataManager.Instance.CurrentTeamName = "Dragons";
+            CommonDataManager.Instance.UserId = "someone";
+            CommonDataManager.Instance.TotalPlayCount = 3;
+            using (HostSession game = new HostSession(dataDir, app.Urls.First()))
+            {
+                game.WaitFor("[EventGuideView]");
+                game.Send("wait 1");
+                Assert.Equal(2, game.Show().Split("[EventGuideView]").Length);
+            }
+        }
+        finally
+        {
+            await app.StopAsync();
+        }
+    }
+
+    [Fact]
     public void LocalPlayPrefsKeepsBoolAsZeroOrOneAndLongAsTextAcrossARestart()
     {
         TestData.FreshData();

@@ -370,11 +370,11 @@ namespace Controller
         public void ThrowBall()
         {
             // Clearing velocity first makes every throw identical whatever the ball was doing.
-            // ForceMode2D.Force applies this once, in a single physics step.
+            // ForceMode2D.Impulse gives the whole throw at once, not spread over a physics step.
             playerBallRigidBody.velocity = Vector2.zero;
-            playerBallRigidBody.AddForce(ForceVector, ForceMode2D.Force);
+            playerBallRigidBody.AddForce(ForceVector, ForceMode2D.Impulse);
             // A small random spin whose sign depends on the hoop side.
-            playerBallRigidBody.AddTorque(currentSide == RingBoardSide.Left ? Random.Range(0, 0.5f) : -Random.Range(0, 0.5f), ForceMode2D.Force);
+            playerBallRigidBody.AddTorque(currentSide == RingBoardSide.Left ? Random.Range(0, 0.5f) : -Random.Range(0, 0.5f), ForceMode2D.Impulse);
             Singleton<SoundController>.Instance.PlayWoofBall(true);
         }
 

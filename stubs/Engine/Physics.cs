@@ -10,7 +10,8 @@ namespace UnityEngine
 
     public enum ForceMode2D
     {
-        Force
+        Force,
+        Impulse
     }
 
     public sealed class Rigidbody2D : Component
@@ -25,7 +26,7 @@ namespace UnityEngine
 
         public RigidbodyType2D bodyType { get; set; }
 
-        // Force: velocity += force * fixedDeltaTime (unit mass).
+        // Force: velocity += force * fixedDeltaTime; Impulse: velocity += force (unit mass).
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             float k = mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f;
