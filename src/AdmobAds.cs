@@ -124,6 +124,7 @@ public sealed class AdmobAds : AdBase
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         Logger.I("Admob OnAdLoaded !!!!");
+        retrytime = 0;
         RewardAdsManager.Instance.AddReadyAd(this);
     }
 
@@ -174,11 +175,11 @@ public sealed class AdmobAds : AdBase
         rewardBasedVideo.LoadAd(request, PlacementId);
         loadTime = Time.time;
 
-        // Closing counts as success. Because mResult is cleared after its first call, a reward
-        // followed by a close reports only once.
+        // Closing without a reward counts as a cancel. Because mResult is cleared after its first
+        // call, a reward followed by a close reports only once.
         UnityMainThreadDispatcher.Instance().Enqueue(() =>
         {
-            HandleShowResult(AdResult.AD_VIDEO_SUCCESS);
+            HandleShowResult(AdResult.AD_VIDEO_CANCEL);
         });
     }
 
@@ -186,8 +187,8 @@ public sealed class AdmobAds : AdBase
     {
         yield return new WaitForSeconds(ReloadInterval);
 
-        // The counter goes up before the check and is never reset, so only two delayed retries
-        // happen in the whole session.
+        // The counter goes up before the check and is reset when an ad loads, so two delayed
+        // retries follow each load.
         retrytime ++;
 
         if (!rewardBasedVideo.IsLoaded() && retrytime < maxRetryTime)

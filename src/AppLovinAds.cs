@@ -83,6 +83,7 @@ public sealed class AppLovinAds : AdBase
         else if (ev.Contains("LOADEDREWARDED"))
         {
             Logger.I(ev);
+            retrytime = 0;
             RewardAdsManager.Instance.AddReadyAd(this);
         }
         else if (ev.Contains("LOADREWARDEDFAILED"))
@@ -109,8 +110,8 @@ public sealed class AppLovinAds : AdBase
         }
         else
         {
-            // retrytime is never reset, so after two failed retries in a session, failed loads
-            // stop being retried.
+            // retrytime is reset when an ad loads, so after two failed retries in a row, failed
+            // loads stop being retried.
             retrytime++;
 
             if (retrytime < maxRetryTime)

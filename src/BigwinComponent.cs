@@ -84,7 +84,7 @@ public class BigwinComponent : MonoBehaviour {
     void showDoubleVideo() {
         if (Singleton<RewardAdsManager>.Instance.IsCanShow()) {
             Singleton<RewardAdsManager>.Instance.ShowAd(VideoAdConst.AD_Location_Double,
-                delegate(AdResult state, string msg) { changeToDouble(); });
+                delegate(AdResult state, string msg) { if (state == AdResult.AD_VIDEO_SUCCESS) { changeToDouble(); } });
         } else {
             VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_NativeAd);
         }
@@ -256,7 +256,7 @@ public class BigwinComponent : MonoBehaviour {
         Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
         WindowUtil.CloseWindow(this.gameObject);
 
-        if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow()) {
+        if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {
             Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin", null);
         }
         

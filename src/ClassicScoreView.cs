@@ -104,9 +104,12 @@ public class ClassicScoreView : BaseScoreView
 			}
 		}
 	/// <summary>
-	/// Grants the reward whatever the ad result is.
+	/// Grants the reward for a finished video or a shown interstitial.
 	/// </summary>
 	private void AdCallBack(AdResult adResult, string name) {
+		if (adResult != AdResult.AD_VIDEO_SUCCESS && adResult != AdResult.AD_Interstitial_SUCCESS) {
+			return;
+		}
 		CoinsAnimationController.ShowCoinsAnimation(gameObject, CoinManager.Instance.UrgeVideoReward);
 		_AdsforCoinButton.SetActive(false);
 		CoinManager.Instance.ConfirmUrgeVideoReward();
@@ -118,7 +121,7 @@ public class ClassicScoreView : BaseScoreView
 
 	void OnApplicationPause(bool pauseStatus) {
 		if (pauseStatus) {
-			EventLogger.Instance.LogEvent (" pause_game","action","classic_score");
+			EventLogger.Instance.LogEvent ("pause_game","action","classic_score");
 		}
 	}
 

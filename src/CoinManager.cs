@@ -262,12 +262,11 @@ public class CoinManager : Singleton<CoinManager>
         }
         else if (AD_TYPE_CHEST.Equals(adType))
         {
-            // The chest shows while today's open count is at most the number of configured chest
-            // values. With [20,40,60] it shows for opens 0 through 3. The fourth open reuses the
-            // last value through BoxReward.
+            // The chest shows while today's open count is below the number of configured chest
+            // values. With [20,40,60] it shows for opens 0 through 2.
             var coinOpenCount = coinsInBox.Count;
 
-            if (coinboxOpenTimes <= coinOpenCount)
+            if (coinboxOpenTimes < coinOpenCount)
             {
                 // The callback is held until the RewardBoxFreeFinished notification arrives. If
                 // the window closes without that notification, the callback is never called, and a

@@ -41,6 +41,8 @@ public class CoinsAnimationView : MonoBehaviour
         float x = 0;
         float y = 0;
         float angle = 150;
+        // The window closes when the last of the twelve coins lands.
+        int flying = 12;
         for (int i = 0; i < 12;i++)
         {
             x = Random.Range(-angle, angle);
@@ -56,6 +58,10 @@ public class CoinsAnimationView : MonoBehaviour
                     Append(go.transform.DOLocalMove(coinImg.transform.localPosition, 0.5f).SetDelay(0.25f)).AppendCallback(
                     ()=>
                     {
+                        if (--flying > 0)
+                        {
+                            return;
+                        }
                         BuyCoinsView view = gameObject.GetComponentInParent<BuyCoinsView>();
                         if (view)
                         {
@@ -66,7 +72,10 @@ public class CoinsAnimationView : MonoBehaviour
                     }).OnComplete(
                     ()=>
                     {
-                        Singleton<NotificationController>.Instance.SendNotification(44);
+                        if (flying == 0)
+                        {
+                            Singleton<NotificationController>.Instance.SendNotification(44);
+                        }
                     });
         }
     }

@@ -139,7 +139,7 @@ public class EventScoreView : BaseScoreView {
         Singleton<EventLogger>.Instance.LogEvent("add_coins_scoreview", "event", "click");
         Singleton<SoundController>.Instance.PlayButtonPress();
         // A rewarded ad is preferred. An interstitial is the fallback, and the same callback
-        // grants the reward for both.
+        // grants the reward for a finished video or a shown interstitial.
         var show = Singleton<RewardAdsManager>.Instance.IsCanShow();
         if (show) {
             Singleton<RewardAdsManager>.Instance.ShowAd(VideoAdConst.AD_Location_URGE, UrgeAdCallBack, null);
@@ -159,8 +159,10 @@ public class EventScoreView : BaseScoreView {
     }
 
     private void UploadEventData() {
-        Singleton<EventManager>.Instance.UploadEventRecord(Singleton<EventManager>.Instance.CurrentEvent.event_id, EventScore,
-            Singleton<EventManager>.Instance.CurrentGameRecord.GoalTimeSequence);
+        if (Singleton<EventManager>.Instance.CurrentEvent != null && Singleton<EventManager>.Instance.CurrentGameRecord != null) {
+            Singleton<EventManager>.Instance.UploadEventRecord(Singleton<EventManager>.Instance.CurrentEvent.event_id, EventScore,
+                Singleton<EventManager>.Instance.CurrentGameRecord.GoalTimeSequence);
+        }
         PerformNextAction();
     }
 
@@ -202,6 +204,9 @@ public class EventScoreView : BaseScoreView {
     }
 
     private void UrgeAdCallBack(AdResult adResult, string name) {
+        if (adResult != AdResult.AD_VIDEO_SUCCESS && adResult != AdResult.AD_Interstitial_SUCCESS) {
+            return;
+        }
         Singleton<EventLogger>.Instance.LogEvent("watch_video", "action", "event_end-" + name);
         CoinsAnimationController.ShowCoinsAnimation(gameObject, Singleton<CoinManager>.Instance.UrgeVideoReward);
         _AdsforCoinButton.SetActive(false);

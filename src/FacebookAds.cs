@@ -51,6 +51,7 @@ public sealed class FacebookAds : AdBase
         {
             Logger.I("RewardedVideoAdDidLoad");
             isLoaded = true;
+            retrytime = 0;
             if (PlayCount > 0)
             {
                 Singleton<RewardAdsManager>.Instance.AddReadyAd(this);
@@ -74,7 +75,7 @@ public sealed class FacebookAds : AdBase
         };
         rewardedVideoAd.RewardedVideoAdDidClose = () =>
         {
-            HandleShowResult(AdResult.AD_VIDEO_SUCCESS);
+            HandleShowResult(AdResult.AD_VIDEO_CANCEL);
         };
         rewardedVideoAd.RewardedVideoAdComplete = () =>
         {

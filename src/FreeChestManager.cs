@@ -40,7 +40,7 @@ public class FreeChestManager : Singleton<FreeChestManager>
 
 		Debug.Log("FreeChestOpeningTimeInDay:" + CommonDataManager.Instance.FreeChestOpeningTimeInDay);
 		Debug.Log("FreeChestMaxTimesPerDay:" + CommonDataManager.Instance.FreeChestMaxTimesPerDay);
-        // The daily cap applies only on the same day of the year. A new day bypasses it even
+        // The daily cap applies only on the same day. A new day bypasses it even
         // before the counter is reset in showFreeChest.
         if (CommonDataManager.Instance.FreeChestOpeningTimeInDay >= CommonDataManager.Instance.FreeChestMaxTimesPerDay && !isNewDay())
         {
@@ -90,9 +90,9 @@ public class FreeChestManager : Singleton<FreeChestManager>
     }
 
     private bool isNewDay(){
-        // DayOfYear alone matches the same day in different years, for example 5 March one year
-        // and 5 March the next, or any date a year apart with the same day number.
-        int currentYearDay = System.DateTime.Now.DayOfYear;
+        // The day is counted from the start of the calendar, so the same date a year later is a
+        // new day.
+        int currentYearDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
         Debug.Log("currentYearDay " + currentYearDay);
         Debug.Log("FreeChestTriggerDay "+ CommonDataManager.Instance.FreeChestTriggerDay);
         
@@ -175,7 +175,7 @@ public class FreeChestManager : Singleton<FreeChestManager>
         showFreeChestCallback = callback;
         WindowUtil.ShowPopUpWindow("BigWinView");
         lastShowFreeChestTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
-        int currentYearDay = System.DateTime.Now.DayOfYear;
+        int currentYearDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
         // The new-day reset has to run before the increment so the first chest of a day counts as
         // 1.
         if (isNewDay()){

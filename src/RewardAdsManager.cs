@@ -109,8 +109,8 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
             reportAdImpresstionState(-1);
             return false;
         }
-        // This needs at least one ready report and no show in progress. isShowing is cleared only
-        // by HandleAdResult.
+        // This needs at least one ready report and no show in progress. isShowing is cleared by
+        // HandleAdResult, or by ShowAd when nothing could play.
         return ReadyAdCount>0 && hasInited && !isShowing;
     }
 
@@ -276,8 +276,8 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
 
     public void ShowAd(string places, SendResult sender, WillStart willStartCallback = null)
     {
-        // isShowing is set before the attempt. It is reset only by an ad result callback, so a
-        // call that finds nothing to play leaves it set.
+        // isShowing is set before the attempt. It is reset by the ad result callback, or below when
+        // nothing could play.
         isShowing = true;
 
         // The first pass honours each network's play cap. The second pass, run only if the first
@@ -289,6 +289,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
         }
         if (!result)
         {
+            isShowing = false;
             VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_NotReady);
         }
         if (Singleton<CommonDataManager>.Instance.FirstAdRemote)

@@ -59,7 +59,7 @@ public sealed class VungleAds : AdBase
         Vungle.onAdFinishedEvent += (placementID, args) =>
         {
             DebugLog("Ad finished - placementID " + placementID + ", was call to action clicked:" + args.WasCallToActionClicked + ", is completed view:" + args.IsCompletedView);
-            handleSuccess(placementID);
+            handleResult(placementID, args.IsCompletedView ? AdResult.AD_VIDEO_SUCCESS : AdResult.AD_VIDEO_CANCEL);
         };
 
         // adPlayable follows every change, but only a change to true adds to the manager's ready
@@ -133,23 +133,22 @@ public sealed class VungleAds : AdBase
     {
         mResult = result;
         this.onAdStarted = onAdStarted;
-        // The play cap and ready count are reduced even if nothing is played because the SDK is
-        // not ready.
+        // The play cap and ready count are reduced only when the SDK is ready and the ad plays.
         if (adInited && adPlayable)
         {
             Vungle.playAd(PlacementId);
+            Singleton<RewardAdsManager>.Instance.RemoveReadyAd();
+            ReducePlayCount();
         }
-        Singleton<RewardAdsManager>.Instance.RemoveReadyAd();
-        ReducePlayCount();
     }
 
-    private void handleSuccess(string placesmentId)
+    private void handleResult(string placesmentId, AdResult result)
     {
         if (mResult != null)
         {
             // The result uses the placement ID from the event rather than the configured
             // PlacementId.
-            mResult(AdResult.AD_VIDEO_SUCCESS, GetName(), placesmentId);
+            mResult(result, GetName(), placesmentId);
             mResult = null;
         }
 

@@ -182,6 +182,60 @@ public class AdsTests
 
         Assert.False(whileShowing);
         Assert.True(manager.IsCanShow());
+
+        // A show that finds no network ready ends at once.
+        FakeAd loading = new FakeAd("loading", 3, false);
+        RewardAdsManager none = ManagerWith(loading);
+        none.ShowAd("test", (result, name) => { });
+        Assert.True(none.IsCanShow());
+    }
+
+    [Fact]
+    public void VideoClosedBeforeItsEndPaysNothing()
+    {
+        FakeAd ad = new FakeAd("only", 3, true);
+        RewardAdsManager manager = ManagerWith(ad);
+        FieldInfo instance = typeof(Singleton<RewardAdsManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        object before = instance.GetValue(null);
+        instance.SetValue(null, manager);
+        try
+        {
+            // The chest's double video is cancelled: the chest pays its plain reward.
+            Host.ComposeScene("Main");
+            Engine.Step();
+            BigwinComponent chest = BSKUtil.WindowUtil.ShowPopUpWindow("BigWinView").GetComponent<BigwinComponent>();
+            Engine.Step();
+            int reward = CommonDataManager.Instance.FreeChestCoins;
+            int coins = CoinManager.Instance.CoinCount;
+            chest.doubleAction();
+            ad.Result(AdResult.AD_VIDEO_CANCEL, ad.GetName(), ad.PlacementId);
+            chest.okAction();
+            Assert.Equal("×" + reward, chest.increasedLab.text);
+            Assert.Equal(coins + reward, CoinManager.Instance.CoinCount);
+        }
+        finally
+        {
+            instance.SetValue(null, before);
+        }
+
+        // Vungle tells a view closed before its end: the caller hears a cancel.
+        VungleAds vungle = new VungleAds();
+        vungle.SetPlacementConfig(new PlacementConfig("vp:vapp", 3));
+        vungle.Init();
+        RaiseVungle("onInitializeEvent");
+        RaiseVungle("adPlayableEvent", "vp", true);
+        List<AdResult> answers = new List<AdResult>();
+        vungle.ShowAds((result, name, placementId) => answers.Add(result));
+        RaiseVungle("onAdFinishedEvent", "vp", new AdFinishedEventArgs { IsCompletedView = false });
+        Assert.Equal(new[] { AdResult.AD_VIDEO_CANCEL }, answers);
+    }
+
+    /// <summary>
+    /// What the Vungle SDK reports, as it would report it.
+    /// </summary>
+    private static void RaiseVungle(string sdkEvent, params object[] args)
+    {
+        ((System.Delegate)typeof(Vungle).GetField(sdkEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
     }
 
     [Fact]

@@ -140,6 +140,12 @@ public class CoinTests
         NotificationController.Instance.SendNotification((uint)NCMSG.RewardBoxFreeFinished);
         Assert.Equal(new[] { "AD_CHEST_SUCCESS score" }, results);
 
+        // At today's cap (one chest value, one chest opened) the slot shows no chest.
+        CoinManager capped = Coins("{\"chest_coin\":[20]}", 1, "{\"scoreview\":{\"display_order\":\"chest\"}}");
+        results.Clear();
+        capped.PlayRewardItem("score", record);
+        Assert.Equal(new[] { "AD_VIDEO_SUCCESS noad" }, results);
+
         CoinManager empty = Coins("{}", 0, "{\"tip\":{\"display_order\":\"video\"}}");
         results.Clear();
         empty.PlayRewardItem("score", record);
@@ -172,6 +178,32 @@ public class CoinTests
         Assert.False(chest.shouldShowFreeChestAfterGameOver());
         data.FreeChestMaxTimesPerDay = 2;
         Assert.True(chest.shouldShowFreeChestAfterGameOver());
+    }
+
+    [Fact]
+    public void CoinAnimationClosesWhenItsLastCoinLands()
+    {
+        FreshData();
+        Host.ComposeScene("Main");
+        Engine.Step();
+        GameObject parent = BSKUtil.WindowUtil.ShowPopUpWindow("BuyCoinsView");
+        CoinsAnimationController.ShowCoinsAnimation(parent, 50);
+        GameObject view = parent.GetComponentInChildren<CoinsAnimationView>().gameObject;
+        Transform target = view.transform.Find("CoinImg");
+        List<Transform> coins = new List<Transform>();
+        foreach (Transform coin in view.transform.Find("Chest"))
+        {
+            coins.Add(coin);
+        }
+
+        Frames.StepUntil(() => view == null);
+
+        Assert.Equal(12, coins.Count);
+        Assert.All(coins, coin =>
+        {
+            Assert.Equal(target.localPosition.x, coin.localPosition.x, 3);
+            Assert.Equal(target.localPosition.y, coin.localPosition.y, 3);
+        });
     }
 
     private static FreeBallManager FreeBalls(string order)

@@ -139,6 +139,21 @@ public class EventTests
     }
 
     [Fact]
+    public void ScoreViewWithoutAGameRecordGoesOnPastTheUpload()
+    {
+        FreshEngine("http://127.0.0.1:9");
+        Host.ComposeScene("Main");
+        Engine.Step();
+        EventManager.Instance.CurrentGameRecord = null;
+
+        BSKUtil.WindowUtil.ShowNormalWindow("EventScoreView");
+        Engine.Run(1);
+
+        // The queue's next steps ran: the free chest or the score view's chest slot.
+        Assert.NotNull(GameObject.Find("BigWinView"));
+    }
+
+    [Fact]
     public void UploadKeepsTheBestScoreOfEachEvent()
     {
         FreshEngine("http://127.0.0.1:9");
