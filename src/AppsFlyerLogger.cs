@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public sealed class AppsFlyerLogger
@@ -9,7 +10,7 @@ public sealed class AppsFlyerLogger
     public static void TrackingInAppEvents(string eventName, double product, int number) {
         Dictionary<string, string> trackingDict= new Dictionary<string, string>();
         trackingDict.Add(AFInAppEvents.CURRENCY,"USD");
-        trackingDict.Add(AFInAppEvents.REVENUE, product.ToString());
+        trackingDict.Add(AFInAppEvents.REVENUE, product.ToString(CultureInfo.InvariantCulture));
         trackingDict.Add(AFInAppEvents.QUANTITY,number.ToString());
         AppsFlyer.trackRichEvent(eventName, trackingDict);
     }

@@ -16,11 +16,12 @@ public class LoginTimeModel
         Day = DateTime.Now.DayOfYear;
     }
     /// <summary>
-    /// True only when the stored date is the previous day in the same year and month.
+    /// True only when the stored date is the previous day.
     /// </summary>
     public bool CheckTime()
     {
-        if ((DateTime.Now.Year == Year) && (DateTime.Now.Month == Month) && (DateTime.Now.DayOfYear - Day == 1))
+        DateTime yesterday = DateTime.Now.AddDays(-1);
+        if ((yesterday.Year == Year) && (yesterday.Month == Month) && (yesterday.DayOfYear == Day))
         {
             return true;
         }

@@ -209,14 +209,14 @@ public class NetworkManager : INetworkService
     }
 
     /// <summary>
-    /// Runs after the callbacks; if a newer request with the same tag has been added, it removes
-    /// that entry instead.
+    /// Runs after the callbacks; removes the tag's entry only once its request has ended, so a
+    /// newer live request with the same tag stays abortable.
     /// </summary>
     private void removeRequest(string tag)
     {
         HTTPRequest httpRequest;
         _HttpRequests.TryGetValue(tag, out httpRequest);
-        if (httpRequest != null)
+        if (httpRequest != null && httpRequest.State >= HTTPRequestStates.Finished)
         {
             _HttpRequests.Remove(tag);
         }
@@ -281,7 +281,8 @@ public class NetworkManager : INetworkService
         }
         var parms = new SnsBindPostData(authToken, snsplatform);
         string postBody = jsonEncoder.Encode(parms);
-        logger.I("Network body", postBody);
+        // The body holds the auth token, so only the platform is logged.
+        logger.I("Network body", "sns_platform: " + snsplatform);
         Uri uri = BaseUriBuilder.Path("/user/" + userId).Encrpt(postBody).Uri;
         logger.I("Network url:", uri.ToString());
 

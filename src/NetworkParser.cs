@@ -1,6 +1,7 @@
 using LitJson;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -220,7 +221,7 @@ public sealed class NetworkParser
             // The score arrives as a string that may contain a decimal part. It is parsed as a
             // double and truncated toward zero, so "12.9" becomes 12.
             String score = (string)json["score_number_part"];
-            double result = double.Parse(score);
+            double result = double.Parse(score, CultureInfo.InvariantCulture);
             leaderboardItem.score = (int)result;
         }
         return leaderboardItem;

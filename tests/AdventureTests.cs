@@ -104,4 +104,15 @@ public class AdventureTests
         manager.UpdateLevelRecord(new AdventureGameRecord { LevelIndex = 1, AdventurePoint = 4, TargetePoint = 10 });
         Assert.True(manager.NeedShowFailDialog);
     }
+
+    [Fact]
+    public void ANewDayClearsTheDailyAdventureCount()
+    {
+        TestData.FreshData();
+        CommonDataManager.Instance.DailyAdventureCount = 4;
+
+        CommonDataManager.Instance.ResetDailyData();
+
+        Assert.Equal(0, CommonDataManager.Instance.DailyAdventureCount);
+    }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -9,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Jalsarix.Network;
 using Microsoft.AspNetCore.Builder;
+using RenveVel;
 using UnityEngine;
 using Xunit;
 
@@ -140,6 +143,59 @@ public class NetworkTests : IClassFixture<GameServerFixture>
         Assert.Equal("User_234567890", board.top_list[0].user_name);
         Assert.Equal(12, board.top_list[0].score);
         Assert.Equal("short", board.top_list[1].user_name);
+    }
+
+    [Fact]
+    public void LeaderboardScoreReadsTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            EventLeaderboard board = NetworkParser.ParseLeaderboardData(
+                "{\"top_list\":[{\"user_id\":\"u1\",\"rank\":1,\"score_number_part\":\"12.9\"}]}");
+            Assert.Equal(12, board.top_list[0].score);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void BindingASocialAccountLogsNoAuthToken()
+    {
+        TextWriter stderr = Console.Error;
+        string gameLog = Environment.GetEnvironmentVariable("GAME_LOG");
+        StringWriter log = new StringWriter();
+        Environment.SetEnvironmentVariable("GAME_LOG", "1");
+        Console.SetError(log);
+        try
+        {
+            bool done = false;
+            NetworkManager.Instance.BindSNSService("player-a", "facebook", "token-5d2e91", response => done = true, (state, msg) => done = true);
+            Frames.StepUntil(() => done);
+        }
+        finally
+        {
+            Console.SetError(stderr);
+            Environment.SetEnvironmentVariable("GAME_LOG", gameLog);
+        }
+        Assert.Contains("facebook", log.ToString());
+        Assert.DoesNotContain("token-5d2e91", log.ToString());
+    }
+
+    [Fact]
+    public void ACorruptEventCacheIsSkippedWhenTheEventManagerIsMade()
+    {
+        TestData.FreshData();
+        CommonDataManager.Instance.CacheEvent = "{\"event_id\":\"ev";
+        CommonDataManager.Instance.CacheLeaderboard = "{\"top_list\":[";
+
+        EventManager manager = new EventManager();
+
+        Assert.Null(manager.CurrentEvent);
+        Assert.Null(manager.CurrentLeaderboard);
     }
 
     private static void UseServer(string url)

@@ -230,6 +230,7 @@ namespace RenveVel
             DailyPvPPlayCount = 0;
             DailySoloPlayCount = 0;
             DailyTotalPlayCount = 0;
+            DailyAdventureCount = 0;
             DailyCoinBox = 0;
             DailyCoinVideo = 0;
             // This sets the flag to true rather than clearing it, marking that the ad display
@@ -839,8 +840,7 @@ namespace RenveVel
         {
             get
             {
-                // ResetDailyData does not clear this counter, so it carries over across days
-                // unless cleared elsewhere.
+                // Cleared by ResetDailyData each new day.
                 return GetValue(KEY_DAILY_ADVENTURE_COUNT, 0);
             }
             set

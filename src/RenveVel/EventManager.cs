@@ -117,15 +117,21 @@ namespace RenveVel
         {
             string cacheEvent = Singleton<CommonDataManager>.Instance.CacheEvent;
             string cacheLeaderbord = Singleton<CommonDataManager>.Instance.CacheLeaderboard;
-            if (!string.IsNullOrEmpty(cacheEvent))
+            // A cache that does not read back (corrupt, or of an older model) is skipped; the
+            // next fetch replaces it.
+            try
             {
-                // Cached JSON is trusted to deserialize; a bad cache string throws here, inside
-                // the constructor.
-                CurrentEvent = JsonMapper.ToObject<EventInfoModel>(cacheEvent);
+                if (!string.IsNullOrEmpty(cacheEvent))
+                {
+                    CurrentEvent = JsonMapper.ToObject<EventInfoModel>(cacheEvent);
+                }
+                if (!string.IsNullOrEmpty(cacheLeaderbord))
+                {
+                    CurrentLeaderboard = JsonMapper.ToObject<EventLeaderboard>(cacheLeaderbord);
+                }
             }
-            if (!string.IsNullOrEmpty(cacheLeaderbord))
+            catch (JsonException)
             {
-                CurrentLeaderboard = JsonMapper.ToObject<EventLeaderboard>(cacheLeaderbord);
             }
         }
 
@@ -199,18 +205,12 @@ namespace RenveVel
             string userId = Singleton<CommonDataManager>.Instance.UserId;
             networkService.Leaderboard(userId, eventId, (resp) =>
             {
-                // No null check on the parsed result; a null leaderboard is cached as-is and then
-                // throws at the nearby_list access below.
+                // The parser never returns null: a reply it cannot read gives a leaderboard
+                // without lists.
                 EventLeaderboard leaderboard = NetworkParser.ParseLeaderboardData(resp);
 
                 CurrentLeaderboard = leaderboard;
-                // The leaderboard event fires before the user's rank and the limits below are
-                // worked out, so handlers see the values from the previous fetch.
                 CacheEventData();//只要请求到data就保存
-                if (OnEventLeaderboardLoaded != null)
-                {
-                    OnEventLeaderboardLoaded(this, EventArgs.Empty);
-                }
 
 
                 if (leaderboard.nearby_list != null)
@@ -258,6 +258,11 @@ namespace RenveVel
                     Logger.I("LeardboardLimtScore: " + LeardboardLimtScore, "Logger");
                 }
 
+                // Fires after the user's rank and the limits above are worked out.
+                if (OnEventLeaderboardLoaded != null)
+                {
+                    OnEventLeaderboardLoaded(this, EventArgs.Empty);
+                }
 
             },
             null);
