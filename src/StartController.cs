@@ -21,7 +21,7 @@ public class StartController : MonoBehaviour
     private GameObject _UnlockDialog;
     private SkinUnlockView _UnlockDialogScript;
 
-    private UnlockResult isPvpLocked;
+    private UnlockResult pvpUnlockResult;
 
     private Queue<BallSkinModel> skinDialogQueue = new Queue<BallSkinModel>(1);
 
@@ -335,13 +335,13 @@ public class StartController : MonoBehaviour
         var unlockConditon = UnlockUtils.PvPModeUnlockCondiction();
         if(unlockConditon == null)
         {
-            isPvpLocked = UnlockResult.unlock;
+            pvpUnlockResult = UnlockResult.unlock;
             StartView.ShowPvpBtn();
         }
         else
         {
-            isPvpLocked = UnlockUtils.SatisfyCondition(unlockConditon);
-            if (isPvpLocked.Unlocked)
+            pvpUnlockResult = UnlockUtils.SatisfyCondition(unlockConditon);
+            if (pvpUnlockResult.Unlocked)
             {
                 StartView.ShowPvpBtn();
                 if (!CommonDataManager.Instance.PvPUnLocked)
@@ -352,7 +352,7 @@ public class StartController : MonoBehaviour
             }
             else
             {
-                StartView.ShowLockedPvp(string.Format(unlockConditon.desc, isPvpLocked.CurrentValue));
+                StartView.ShowLockedPvp(string.Format(unlockConditon.desc, pvpUnlockResult.CurrentValue));
             }
         }
         // The click handler is set even when locked, so a tap can show the lock toast.
@@ -364,9 +364,9 @@ public class StartController : MonoBehaviour
         SoundController.Instance.PlayButtonPress();
         LogEveryFirstClick("pvp");
 
-        // isPvpLocked is null only before LoadUnlockState has run; a tap then goes straight into
+        // pvpUnlockResult is null only before LoadUnlockState has run; a tap then goes straight into
         // the game.
-        if (isPvpLocked != null && !isPvpLocked.Unlocked)
+        if (pvpUnlockResult != null && !pvpUnlockResult.Unlocked)
         {
             var unlockConditon = UnlockUtils.PvPModeUnlockCondiction();
             if (unlockConditon != null)
@@ -378,7 +378,7 @@ public class StartController : MonoBehaviour
                     StopCoroutine(coroutine);
                     StartView.DismissPopupUpWindow();
                 }
-                coroutine = StartCoroutine(AlertLockMessage(string.Format(unlockConditon.toast, isPvpLocked.CurrentValue)));
+                coroutine = StartCoroutine(AlertLockMessage(string.Format(unlockConditon.toast, pvpUnlockResult.CurrentValue)));
             }
         }
         else
