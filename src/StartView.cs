@@ -71,7 +71,7 @@ public class StartView : MonoBehaviour
     public float MaqueeInterval = 1.6f;
     private Sprite curBallSkin;
 
-    private bool isSettingAllImpresstion;
+    private bool isSettingUnfolded;
 
     /// <summary>
     /// InitView runs before the controller switches to start-up, so the toggles show the saved
@@ -98,9 +98,9 @@ public class StartView : MonoBehaviour
          _VibrateImg.color = CommonDataManager.Instance.GameVibrate ? ActiveColor : UnactiveColor;
         // The settings icon is coloured active while the fold-out is closed, the opposite of the
         // vibrate icon rule.
-        _SettingImg.color = !isSettingAllImpresstion ? ActiveColor : UnactiveColor;
-        _VibrateToggle.SetActive(isSettingAllImpresstion);
-        _FeedbackToggle.SetActive(isSettingAllImpresstion);
+        _SettingImg.color = !isSettingUnfolded ? ActiveColor : UnactiveColor;
+        _VibrateToggle.SetActive(isSettingUnfolded);
+        _FeedbackToggle.SetActive(isSettingUnfolded);
 
     }
 
@@ -257,10 +257,10 @@ public class StartView : MonoBehaviour
     public void ToggleSetting()
     {
         // Flipping the flag first means every step below sees the new state.
-        isSettingAllImpresstion = !isSettingAllImpresstion;
-        _SettingImg.color = !isSettingAllImpresstion ? ActiveColor : UnactiveColor;
-        SettingItemAnimation( _VibrateToggle.transform, _VibrateImg ,1, isSettingAllImpresstion);
-        SettingItemAnimation(_FeedbackToggle.transform, _FeedbackImg, 2, isSettingAllImpresstion);
+        isSettingUnfolded = !isSettingUnfolded;
+        _SettingImg.color = !isSettingUnfolded ? ActiveColor : UnactiveColor;
+        SettingItemAnimation( _VibrateToggle.transform, _VibrateImg ,1, isSettingUnfolded);
+        SettingItemAnimation(_FeedbackToggle.transform, _FeedbackImg, 2, isSettingUnfolded);
 
         // In debug builds the settings button also opens the AI level screen.
         if (AppConfig.Debug)
