@@ -54,16 +54,16 @@ public class SkinDialog : BaseDialog {
 
         _ContentView = allObjects["ContentView"];
 
-        // The variable names are swapped: types -1 and 0 load the achievement view, and types 1
-        // and 0 load the coin view. Type 0 shows both.
-        bool hasCoinUnlockCondition = ballSkinModel.CoinUnlockType == -1 || ballSkinModel.CoinUnlockType == 0;
-        if (hasCoinUnlockCondition)
+        // Types -1 and 0 load the achievement view, and types 1 and 0 load the coin view. Type 0
+        // shows both.
+        bool hasAchievementUnlockCondition = ballSkinModel.CoinUnlockType == -1 || ballSkinModel.CoinUnlockType == 0;
+        if (hasAchievementUnlockCondition)
         {
             LoadAchievementUnlockView();
         }
 
-        bool hasAchievementUnlockCondition = ballSkinModel.CoinUnlockType == 1 || ballSkinModel.CoinUnlockType == 0;
-        if (hasAchievementUnlockCondition)
+        bool hasCoinUnlockCondition = ballSkinModel.CoinUnlockType == 1 || ballSkinModel.CoinUnlockType == 0;
+        if (hasCoinUnlockCondition)
         {
             LoadCoinUnlcokView();
         }
