@@ -98,9 +98,9 @@ public class SkinDialog : BaseDialog {
     {
         int currentProgress = 0;
         // Unknown unlock types leave the progress at 0.
-        switch (ballSkinModel.UnlockType)
+        switch ((SkinUnlockType)ballSkinModel.UnlockType)
         {
-            case 1:
+            case SkinUnlockType.ContinuousDays:
                 string continuousGameDays = CommonDataManager.Instance.ContinuousGameDays;
                 if (!string.IsNullOrEmpty(continuousGameDays))
                 {
@@ -108,33 +108,33 @@ public class SkinDialog : BaseDialog {
                     currentProgress = loginTimeModel.ContinuousDay;
                 }
                 break;
-            case 2:
+            case SkinUnlockType.BestScore:
                 currentProgress = CommonDataManager.Instance.BestScore;
                 break;
-            case 3:
+            case SkinUnlockType.PlaySessions:
                 currentProgress = CommonDataManager.Instance.PlaySessions;
                 break;
-            case 4:
+            case SkinUnlockType.MaxCombo:
                 currentProgress = CommonDataManager.Instance.MaxCombo;
                 break;
-            case 5:
+            case SkinUnlockType.Goals:
                 currentProgress = CommonDataManager.Instance.GoalsNum;
                 break;
-            case 6:
+            case SkinUnlockType.DifferentSkinsUsed:
                 string useDifferentSkinNames = CommonDataManager.Instance.UseDifferentSkinNames;
                 if (!string.IsNullOrEmpty(useDifferentSkinNames))
                 {
                     currentProgress = JsonMapper.ToObject<List<string>>(useDifferentSkinNames).Count;
                 }               
                 break;
-            case 7:
+            case SkinUnlockType.DifferentSkinsTried:
                 string tryDifferentSkinNames = CommonDataManager.Instance.TryDifferentSkinNames;
                 if (!string.IsNullOrEmpty(tryDifferentSkinNames))
                 {
                     currentProgress = JsonMapper.ToObject<List<string>>(tryDifferentSkinNames).Count;
                 }                
                 break;
-            case 8:
+            case SkinUnlockType.TrySkinTimes:
                 currentProgress = CommonDataManager.Instance.TrySkinTimes;
                 break;
         }
