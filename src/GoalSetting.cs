@@ -240,18 +240,17 @@ public class GoalSetting : ScriptableObject
     /// <returns></returns>
     public string GoalPoupText()
     {
-        // The case values match the STATE_ constants 1 to 5.
         switch (LastBonusState(goalState))
         {
-            case 1:
+            case STATE_NORMAL:
                 return environmentConfig.NormalString;
-            case 2:
+            case STATE_CLEAN:
                 return environmentConfig.ClearString;
-            case 3:
+            case STATE_LONG:
                 return environmentConfig.LongString;
-            case 4:
+            case STATE_COMBO:
                 return environmentConfig.ComboString;
-            case 5:
+            case STATE_BUZZER:
                 return environmentConfig.BuzzerString;
             default:
                 throw new Exception("不确定的进球状态");
