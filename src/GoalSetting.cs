@@ -177,9 +177,9 @@ public class GoalSetting : ScriptableObject
 
     public int LastBonusState(GoalState state)
     {
-        var goalState = GoalBounsState(state);
+        var states = GoalBounsState(state);
         // Returns the highest state reached, because states are added in rising order.
-        return goalState[goalState.Count - 1];
+        return states[states.Count - 1];
     }
 
     public void ResetGoalBonusState()
