@@ -273,8 +273,7 @@ public class GoalSetting : ScriptableObject
 
     public bool isGoalBeyondNormal()
     {
-        int type = LastBonusState(goalState);
-        return type >= STATE_CLEAN;
+        return LastBonusState(goalState) >= STATE_CLEAN;
     }
 }
 
