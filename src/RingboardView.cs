@@ -284,8 +284,8 @@ public class RingboardView
             ringboard.transform.localPosition = new Vector3(originX + animStartX, ringPositionY);
             // The 0.5 s slide is split: 0.167 s to the overshoot point, then 0.333 s back to the
             // origin.
-            Tween t1 = ringboard.transform.DOLocalMoveX(originX + animEndX, 0.5f / 3, false);
-            Tween t2 = ringboard.transform.DOLocalMoveX(originX, 0.5f / 3 * 2, false);
+            Tween t1 = ringboard.transform.DOLocalMoveX(originX + animEndX, Anim_IN_Time / 3, false);
+            Tween t2 = ringboard.transform.DOLocalMoveX(originX, Anim_IN_Time / 3 * 2, false);
             var sequence = DOTween.Sequence();
             sequence.Append(t1);
             sequence.Append(t2);
