@@ -347,17 +347,14 @@ public class RingboardView
 
     private float GetGuideRingBoardHeight()
     {
-        float ringPositionY = 60.0f;
-
-        return ringPositionY;
+        return 60.0f;
     }
 
     private float GetRandomRingBoardHeight()
     {
         // The integer overload excludes the upper bound, so heights are whole numbers from -20 to
         // 359.
-        float ringPositionY = UnityEngine.Random.Range(-20, 360);
-        return ringPositionY;
+        return UnityEngine.Random.Range(-20, 360);
     }
 
     /// <summary>
