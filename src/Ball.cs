@@ -475,8 +475,7 @@ public class Ball : MonoBehaviour
     {
         get
         {
-            float s = _BallRigidbody2D.velocity.magnitude;
-            return Mathf.Clamp(s, 0f, 15f);
+            return Mathf.Clamp(_BallRigidbody2D.velocity.magnitude, 0f, 15f);
         }
     }
 

@@ -31,8 +31,7 @@ public class StarController : MonoBehaviour {
     private Vector3 RandomStarPosition() {
         // Integer Range excludes the max: x in -150..149, y in -460..319, in the parent's local
         // units.
-        Vector3 randomPosition = new Vector3(Random.Range(-150, 150), Random.Range(-460, 320), 0);
-        return randomPosition;
+        return new Vector3(Random.Range(-150, 150), Random.Range(-460, 320), 0);
     }
     private void StopCreating(Notification notification) {
         isCreating = false;

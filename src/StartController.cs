@@ -633,7 +633,7 @@ public class StartController : MonoBehaviour
         WindowUtil.CloseWindow(gameObject);
         UserDataManager.Instance.CurrentPattern = BSKGameModel.Classic;
 
-        var classicView = WindowUtil.ShowNormalWindow("ClassicView");
+        WindowUtil.ShowNormalWindow("ClassicView");
     }
 
     private void AdCallBack(AdResult adResult, string name)
