@@ -401,7 +401,7 @@ public class RingboardView
     /// <summary>
     /// Turns on moving mode. It takes effect from the next Enter, not the current one.
     /// </summary>
-    public void AddNetTransitionAnimation()
+    public void EnableCrazyMode()
     {
         Debug.Log("ring.transform.localPosition.x" + ring.transform.localPosition.x);
 

@@ -55,10 +55,10 @@ namespace Controller
         {
             // Each view and ring is checked separately, so a scene missing one side still loads.
             if(leftRingboardView!=null) {
-                leftRingboardView.AddNetTransitionAnimation();
+                leftRingboardView.EnableCrazyMode();
             }
             if(rightRingboardView!=null) {
-                rightRingboardView.AddNetTransitionAnimation();
+                rightRingboardView.EnableCrazyMode();
             }
             if(ringL!=null) {
                 // Attaches a new RingCtrl on every call. StartGame is expected to run once per
