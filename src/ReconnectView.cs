@@ -14,7 +14,7 @@ public class ReconnectView : BaseDialog {
     [SerializeField]
     private GameObject NetErrorView;
 
-    private Coroutine ErrorCorotine;
+    private Coroutine waitCoroutine;
 
     protected override void Start() {
         base.Start();
@@ -24,8 +24,8 @@ public class ReconnectView : BaseDialog {
     }
 
     protected override void OnDestroy() {
-        if (ErrorCorotine != null) {
-            StopCoroutine(ErrorCorotine);
+        if (waitCoroutine != null) {
+            StopCoroutine(waitCoroutine);
         }
         base.OnDestroy();
     }
@@ -34,7 +34,7 @@ public class ReconnectView : BaseDialog {
         base.OnClickConfirm();
         Singleton<CommonDataManager>.Instance.RemoteCallbackState = 0;
         // The handle is kept so that OnDestroy can stop the polling loop.
-        ErrorCorotine = StartCoroutine(WaitForRemoteCallback());
+        waitCoroutine = StartCoroutine(WaitForRemoteCallback());
         ShowLoading();
     }
 
