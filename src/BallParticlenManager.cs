@@ -123,7 +123,7 @@ public class BallParticlenManager : Singleton<BallParticlenManager>
         foreach (var item in models)
         {
             // Add throws on a duplicate skin name, so Init must run only once.
-            particlenModelDic.Add(item.BallSkinName.ToString(), item.Tone);
+            particlenModelDic.Add(item.BallSkinName, item.Tone);
         }
     }
 

@@ -34,7 +34,7 @@ public class SettingView : MonoBehaviour {
         {
             float _Float;
 
-            if (float.TryParse(FloatString.ToString(), out _Float))
+            if (float.TryParse(FloatString, out _Float))
             {
                 return _Float;
             }

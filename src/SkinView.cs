@@ -65,7 +65,7 @@ public class SkinView : MonoBehaviour
     {
         // Looked up on each enable; OnDestroy dereferences it, so the view must have been enabled
         // at least once before it is destroyed.
-        exitGame = FindObjectOfType<ExitGame>().GetComponent<ExitGame>();
+        exitGame = FindObjectOfType<ExitGame>();
         exitGame.skinViewEnabled = true;
         Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.ESCAPE, Escape);
         Singleton<NotificationController>.Instance.AddNotificationListener((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, CheckUnlockBall);
