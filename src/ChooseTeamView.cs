@@ -90,19 +90,19 @@ public class ChooseTeamView : MonoBehaviour
             string teamName = TeamManager.Instance.TeamNameDic[i];
             GameObject _CurrentItem = GameUIUtils.AddViewByPrefab(_ChooseTeamItem, _GridView);
 			//  初始化脚本，并指明战队名称和对应的图片
-            Dictionary<string, GameObject> allShilds = GameUIUtils.CollectAllGameObjects(_CurrentItem);
+            Dictionary<string, GameObject> allChildren = GameUIUtils.CollectAllGameObjects(_CurrentItem);
 			
             _CurrentItem.name = teamName;
-            Text _TeamName = allShilds["TxtTeamName"].GetComponent<Text>();
+            Text _TeamName = allChildren["TxtTeamName"].GetComponent<Text>();
             _TeamName.text = teamName;
-            GameObject _ChosenImg = allShilds["ImgChoosen"];
+            GameObject _ChosenImg = allChildren["ImgChoosen"];
             selectedImgDic.Add(teamName, _ChosenImg);
 			
-            Image _TeamImg = allShilds["TeamLogo"].GetComponent<Image>();
+            Image _TeamImg = allChildren["TeamLogo"].GetComponent<Image>();
             _TeamImg.sprite = TeamManager.Instance.TeamImgDic[teamName];
             
             //  如果选中了，居中
-			Button _TeamButton = allShilds["BtnTeam"].GetComponent<Button>();
+			Button _TeamButton = allChildren["BtnTeam"].GetComponent<Button>();
             _TeamButton.onClick.AddListener(()=>
             {
                 OnClickTeam(_CurrentItem);
