@@ -70,9 +70,9 @@ public class SpecialSkinUnlockDialog : BaseDialog {
         {
             Singleton<CommonDataManager>.Instance.MoneyUserFreeBallConfirm = true;
             if(unlockSkinList != null) {
-                foreach (string name1 in unlockSkinList)
+                foreach (string skinName in unlockSkinList)
                 {
-                    Singleton<BallSkinManager>.Instance.AddUnlockedSkinName(name1, true);
+                    Singleton<BallSkinManager>.Instance.AddUnlockedSkinName(skinName, true);
                 }
             }
             Singleton<EventLogger>.Instance.LogEvent("unlock_skin_special", "action", "unlock");
