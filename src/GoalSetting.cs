@@ -177,9 +177,9 @@ public class GoalSetting : ScriptableObject
 
     public int LastBonusState(GoalState state)
     {
-        var goalState = GoalBounsState(state);
+        var states = GoalBounsState(state);
         // Returns the highest state reached, because states are added in rising order.
-        return goalState[goalState.Count - 1];
+        return states[states.Count - 1];
     }
 
     public void ResetGoalBonusState()
@@ -240,18 +240,17 @@ public class GoalSetting : ScriptableObject
     /// <returns></returns>
     public string GoalPoupText()
     {
-        // The case values match the STATE_ constants 1 to 5.
         switch (LastBonusState(goalState))
         {
-            case 1:
+            case STATE_NORMAL:
                 return environmentConfig.NormalString;
-            case 2:
+            case STATE_CLEAN:
                 return environmentConfig.ClearString;
-            case 3:
+            case STATE_LONG:
                 return environmentConfig.LongString;
-            case 4:
+            case STATE_COMBO:
                 return environmentConfig.ComboString;
-            case 5:
+            case STATE_BUZZER:
                 return environmentConfig.BuzzerString;
             default:
                 throw new Exception("不确定的进球状态");
@@ -274,8 +273,7 @@ public class GoalSetting : ScriptableObject
 
     public bool isGoalBeyondNormal()
     {
-        int type = LastBonusState(goalState);
-        return type >= STATE_CLEAN;
+        return LastBonusState(goalState) >= STATE_CLEAN;
     }
 }
 

@@ -284,8 +284,8 @@ public class RingboardView
             ringboard.transform.localPosition = new Vector3(originX + animStartX, ringPositionY);
             // The 0.5 s slide is split: 0.167 s to the overshoot point, then 0.333 s back to the
             // origin.
-            Tween t1 = ringboard.transform.DOLocalMoveX(originX + animEndX, 0.5f / 3, false);
-            Tween t2 = ringboard.transform.DOLocalMoveX(originX, 0.5f / 3 * 2, false);
+            Tween t1 = ringboard.transform.DOLocalMoveX(originX + animEndX, Anim_IN_Time / 3, false);
+            Tween t2 = ringboard.transform.DOLocalMoveX(originX, Anim_IN_Time / 3 * 2, false);
             var sequence = DOTween.Sequence();
             sequence.Append(t1);
             sequence.Append(t2);
@@ -347,17 +347,14 @@ public class RingboardView
 
     private float GetGuideRingBoardHeight()
     {
-        float ringPositionY = 60.0f;
-
-        return ringPositionY;
+        return 60.0f;
     }
 
     private float GetRandomRingBoardHeight()
     {
         // The integer overload excludes the upper bound, so heights are whole numbers from -20 to
         // 359.
-        float ringPositionY = UnityEngine.Random.Range(-20, 360);
-        return ringPositionY;
+        return UnityEngine.Random.Range(-20, 360);
     }
 
     /// <summary>
@@ -404,7 +401,7 @@ public class RingboardView
     /// <summary>
     /// Turns on moving mode. It takes effect from the next Enter, not the current one.
     /// </summary>
-    public void AddNetTransitionAnimation()
+    public void EnableCrazyMode()
     {
         Debug.Log("ring.transform.localPosition.x" + ring.transform.localPosition.x);
 
