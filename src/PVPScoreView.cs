@@ -8,8 +8,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Versus-AI score screen. Despite the names, `theirs` holds the player score and `ours` holds the
-/// AI score.
+/// Versus-AI score screen.
 /// </summary>
 public class PVPScoreView : BaseScoreView
 {
@@ -105,28 +104,28 @@ public class PVPScoreView : BaseScoreView
         _ResultView.SetActive(true);
 
         AIMode aiMode = (Resources.Load("Configs/AISetting")) as AIMode;
-        int theirs = playerGoalSetting.currentScore;
-        int ours = aiGoalSetting.currentScore;
+        int playerScore = playerGoalSetting.currentScore;
+        int aiScore = aiGoalSetting.currentScore;
 
         // The AI score goes in the "theirs" label and the player score in the "ours" label.
-        _TheirsResultText.text = "<color=#ff7f44>" + ours + "</color>";
-        _OurResultText.text = "<color=#00C1EA>" + theirs + "</color>";
+        _TheirsResultText.text = "<color=#ff7f44>" + aiScore + "</color>";
+        _OurResultText.text = "<color=#00C1EA>" + playerScore + "</color>";
 
         string result = string.Empty;
         // The three comparisons are mutually exclusive, so exactly one theme is shown.
-        if (theirs > ours)
+        if (playerScore > aiScore)
         {
             ShowWinTheme();
             result = "win";
         }
 
-        if (ours > theirs)
+        if (aiScore > playerScore)
         {
             ShowLoseTheme();
             result = "lose";
         }
 
-        if (ours == theirs)
+        if (aiScore == playerScore)
         {
             ShowDrawTheme();
             result = "draw";
@@ -142,12 +141,12 @@ public class PVPScoreView : BaseScoreView
 
 		// 保存对战记录
 		GameRecordManager.Instance.SavePvPGameRecord(new PvPGameRecord{
-			PlayScore = theirs,
+			PlayScore = playerScore,
             PlayTime = DateTime.Now,
             AILevel = aiMode.AIChallengeLevel,
-            AIScore = ours
+            AIScore = aiScore
         });
-		AILevelRecord.Instance.UpdateAILevelRecord(aiMode.AIChallengeLevel, ours > theirs ? AI_WIN : AI_FAIL);
+		AILevelRecord.Instance.UpdateAILevelRecord(aiMode.AIChallengeLevel, aiScore > playerScore ? AI_WIN : AI_FAIL);
 
 		UIEventListener.Get(_OkBtn.gameObject).onClick = NoAdClick;
     }
