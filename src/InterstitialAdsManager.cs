@@ -197,7 +197,7 @@ public class InterstitialAdsManager : Singleton<InterstitialAdsManager>
     /// then lists every earlier, higher-priority network with the reason it was skipped. A network
     /// with no stored reason is written as "error".
     /// </summary>
-    private void reportAdFailReason(int _index, string name1, bool force = false)
+    private void reportAdFailReason(int _index, string eventName, bool force = false)
     {
         // An index past the end logs nothing.
         if (_index >= interstitialAdList.Count)
@@ -225,7 +225,7 @@ public class InterstitialAdsManager : Singleton<InterstitialAdsManager>
             }
         }
         
-        EventLogger.Instance.LogEvent(name1, _index.ToString(), builder.ToString());
+        EventLogger.Instance.LogEvent(eventName, _index.ToString(), builder.ToString());
     }
 
 
@@ -235,10 +235,10 @@ public class InterstitialAdsManager : Singleton<InterstitialAdsManager>
     /// </summary>
     public void ShowAd(string places, SendResult sender, WillStart willStartCallback = null)
     {
-        IsPlayed(places, sender, willStartCallback, false);
+        TryShow(places, sender, willStartCallback, false);
     }
 
-    private bool IsPlayed(string places, SendResult sender, WillStart willStartCallback, bool force = false)
+    private bool TryShow(string places, SendResult sender, WillStart willStartCallback, bool force = false)
     {
         for(int i = 0; i < interstitialAdList.Count; i ++)
         {

@@ -151,7 +151,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
     /// </summary>
     int queryAdStatus()
     {
-        int canplayEnd = -1;
+        int readyIndex = -1;
         AdBase ad;
         for (int i = 0; i < rewardAdList.Count; ++i)
         {
@@ -162,7 +162,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
                 AdResultReason reason = ad.CanShow();
                 if (reason == AdResultReason.eReady)
                 {
-                    canplayEnd = i;
+                    readyIndex = i;
                     mCurrentId = ad.GetId();
                     mCurPlacementId = ad.PlacementId;
                     Logger.I("RewardAdsManager ad ready  : " + ad.PlacementId);
@@ -179,7 +179,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
                 mFailedreason[ad.PlacementId] = has;
             }
         }
-        return canplayEnd;
+        return readyIndex;
     }
 
     void reportAdImpresstionState(int index)
@@ -246,7 +246,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
         }
     }
 
-    void reportAdFailReason(int _index, string name1,bool force = false)
+    void reportAdFailReason(int _index, string eventName,bool force = false)
     {
         if (_index >= rewardAdList.Count)
         {
@@ -254,11 +254,11 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
         }
         System.Text.StringBuilder mBuilder = new System.Text.StringBuilder();
         string placeId = rewardAdList[_index].PlacementId;
-        string buitlacrossinterval = isInQueueResetTime() ? "y" : "n";
+        string isInQueue = isInQueueResetTime() ? "y" : "n";
         // Example: index 2, outside the reset window, placement count 3 gives "2/n/k/False/3".
         // Then each higher-priority network is appended, such as "-1/eIsloading/3-0/error/3".
         // "error" means no reason was recorded for that placement.
-        mBuilder.Append(string.Format("{0}/{1}/k/{2}/{3}", _index.ToString(), buitlacrossinterval, force, mConfig.GetPlacementCount(placeId))); 
+        mBuilder.Append(string.Format("{0}/{1}/k/{2}/{3}", _index.ToString(), isInQueue, force, mConfig.GetPlacementCount(placeId))); 
         for (int i = (_index - 1); i >= 0; --i)
         {
             placeId = rewardAdList[i].PlacementId;
@@ -271,7 +271,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
             }
         }
         Logger.I("AdFailReason:" + mBuilder.ToString());
-        Singleton<EventLogger>.Instance.LogEvent(name1, _index.ToString(), mBuilder.ToString());
+        Singleton<EventLogger>.Instance.LogEvent(eventName, _index.ToString(), mBuilder.ToString());
     }
 
     public void ShowAd(string places, SendResult sender, WillStart willStartCallback = null)
@@ -282,10 +282,10 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
 
         // The first pass honours each network's play cap. The second pass, run only if the first
         // finds nothing, ignores caps and uses any network whose SDK reports ready.
-        bool result = IsPlayed(sender, willStartCallback, places);
+        bool result = TryShow(sender, willStartCallback, places);
         if (!result)
         {
-            result = IsPlayed(sender, willStartCallback, places, true);
+            result = TryShow(sender, willStartCallback, places, true);
         }
         if (!result)
         {
@@ -310,7 +310,7 @@ public class RewardAdsManager : Singleton<RewardAdsManager>
     /// the result is known. The return value means a show was started, not that a reward was
     /// earned.
     /// </summary>
-    bool IsPlayed(SendResult sender, WillStart willStartCallback, string places, bool force = false)
+    bool TryShow(SendResult sender, WillStart willStartCallback, string places, bool force = false)
     {
         Logger.I("show reward video forced : " + force);
         for (int i = 0; i < rewardAdList.Count; ++i)
