@@ -231,7 +231,7 @@ public class BigwinComponent : MonoBehaviour {
         // Second press in Open closes; the interstitial is skipped after a doubled reward or once
         // a native ad was shown.
         if (state == BigwinState.Open) {
-            Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
+            Singleton<BSKCore.NotificationController>.Instance.SendNotification((uint)BSKCore.NCMSG.RewardBoxFreeFinished);
             WindowUtil.CloseWindow(this.gameObject);
             if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {
                 Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin", null);
@@ -253,7 +253,7 @@ public class BigwinComponent : MonoBehaviour {
 
     public void closeAction() {
         VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_Cancel);
-        Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
+        Singleton<BSKCore.NotificationController>.Instance.SendNotification((uint)BSKCore.NCMSG.RewardBoxFreeFinished);
         WindowUtil.CloseWindow(this.gameObject);
 
         if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {

@@ -74,7 +74,7 @@ public class CoinsAnimationView : MonoBehaviour
                     {
                         if (flying == 0)
                         {
-                            Singleton<NotificationController>.Instance.SendNotification(44);
+                            Singleton<NotificationController>.Instance.SendNotification(NotificationName.IAP_ANIM_DONE);
                         }
                     });
         }

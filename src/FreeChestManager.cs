@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class FreeChestManager : Singleton<FreeChestManager>
 {
-    private const uint NotificationFinishedFreeChest = 40u;
+    private const uint NotificationFinishedFreeChest = (uint)NCMSG.RewardBoxFreeFinished;
 
     private long lastFinishWatchingVideoTimestamp = 0;
     private int continousTimeOfBackingHome = 0;

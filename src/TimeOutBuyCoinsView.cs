@@ -62,7 +62,7 @@ public class TimeOutBuyCoinsView : MonoBehaviour
             BSKUtil.WindowUtil.CloseWindow(gameObject);
             VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_Cancel);
             Singleton<SoundController>.Instance.PlayButtonPress();
-            Singleton<BSKCore.NotificationController>.Instance.SendNotification(45, Time.realtimeSinceStartup);
+            Singleton<BSKCore.NotificationController>.Instance.SendNotification(BSKCore.NotificationName.GET_CLOSE_TIMEOUT_BUY_COINS_VIEW_TIME, Time.realtimeSinceStartup);
             Time.timeScale = 0.015f;
             Time.fixedDeltaTime = Time.timeScale * 0.01f;
         });
