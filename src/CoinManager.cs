@@ -179,7 +179,7 @@ public class CoinManager : Singleton<CoinManager>
         var adType = mAdDisplayOrder[index];
         Logger.I("本次播放奖励类型为: " + adType, "Logger");
         rewardItemPlayPlace = place;
-        if (TIP_TYPE_VIDEO.Equals(adType))
+        if (AD_TYPE_VIDEO.Equals(adType))
         {
             //[report]
             VideoAdReportHelper.ReportVideoImpresstionChance(VideoAdConst.Impresstion_Score);
@@ -264,9 +264,9 @@ public class CoinManager : Singleton<CoinManager>
         {
             // The chest shows while today's open count is below the number of configured chest
             // values. With [20,40,60] it shows for opens 0 through 2.
-            var coinOpenCount = coinsInBox.Count;
+            var dailyChestLimit = coinsInBox.Count;
 
-            if (coinboxOpenTimes < coinOpenCount)
+            if (coinboxOpenTimes < dailyChestLimit)
             {
                 // The callback is held until the RewardBoxFreeFinished notification arrives. If
                 // the window closes without that notification, the callback is never called, and a
@@ -427,8 +427,8 @@ public class CoinManager : Singleton<CoinManager>
         // The index is then clamped to the cost list length.
         for (int i = 1; i < rebornScoreRange.Count; i++)
         {
-            int scoreIndex = rebornScoreRange[i];
-            if (currentScore < scoreIndex)
+            int threshold = rebornScoreRange[i];
+            if (currentScore < threshold)
                 break;
             index = i;
         }
@@ -612,8 +612,8 @@ public class CoinManager : Singleton<CoinManager>
             var json = JsonMapper.ToObject(input);
             if (json.ContainsKey(TIPS))
             {
-                var scoreView = json[TIPS];
-                var orderString = scoreView.ParseString("display_order");
+                var tips = json[TIPS];
+                var orderString = tips.ParseString("display_order");
                 mTipDisplayOrder = orderString.Split(',');
             }
         }
