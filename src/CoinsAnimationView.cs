@@ -10,7 +10,7 @@ public class CoinsAnimationView : MonoBehaviour
     [SerializeField] private GameObject chest;
     [SerializeField] private Image coinImg;
     [SerializeField] private Text _IncreasedCoins;
-    private GameObject timeOutBuyCoinsView;
+    private GameObject hostView;
 
 
 
@@ -33,20 +33,20 @@ public class CoinsAnimationView : MonoBehaviour
     {
         _IncreasedCoins.text = "x" + number;
         coinFlyAnimation();
-        timeOutBuyCoinsView = obj;
+        hostView = obj;
     }
     private void coinFlyAnimation()
     {
         increasedCoinAnimator.enabled = true;
         float x = 0;
         float y = 0;
-        float angle = 150;
+        float radius = 150;
         // The window closes when the last of the twelve coins lands.
         int flying = 12;
         for (int i = 0; i < 12;i++)
         {
-            x = Random.Range(-angle, angle);
-            y = Random.Range(-angle, angle);
+            x = Random.Range(-radius, radius);
+            y = Random.Range(-radius, radius);
             GameObject go = Instantiate(coinItem, Vector3.zero, Quaternion.Euler(Vector3.zero), chest.transform);
             Image image = go.GetComponent<Image>();
             image.color = new Color(1, 1, 1, 0);
