@@ -108,7 +108,7 @@ public class AdvTimeoutView : MonoBehaviour
                     WindowUtil.CloseWindow(gameObject);
                     Singleton<NotificationController>.Instance.SendNotification((uint)NotificationMsg.BeginTimeTurning);
 
-                    ResemuState(true);
+                    ResumeState(true);
 
 
 
@@ -120,14 +120,14 @@ public class AdvTimeoutView : MonoBehaviour
 
                     // Failed or cancelled ads leave the game in the wait-for-ad state, reached
                     // through play.
-                    ResemuState(false);
+                    ResumeState(false);
                     break;
 
                 case AdResult.AD_VIDEO_CANCEL:
 
                     isWatchingLifeVideo = false;
 
-                    ResemuState(false);
+                    ResumeState(false);
 
 
                     break;
@@ -139,7 +139,7 @@ public class AdvTimeoutView : MonoBehaviour
                     WindowUtil.CloseWindow(gameObject);
                     Singleton<NotificationController>.Instance.SendNotification((uint)NotificationMsg.BeginTimeTurning);
 
-                    ResemuState(true);
+                    ResumeState(true);
 
                     break;
 
@@ -147,7 +147,7 @@ public class AdvTimeoutView : MonoBehaviour
 
                     isWatchingLifeVideo = false;
 
-                    ResemuState(false);
+                    ResumeState(false);
 
                     break;
             }
@@ -158,7 +158,7 @@ public class AdvTimeoutView : MonoBehaviour
         }
     }
 
-    private void ResemuState(bool isAdSuccess)
+    private void ResumeState(bool isAdSuccess)
     {
         //广告展示完成
         MonoSingleton<GameController>.Instance.ChangeStateToPlay();
