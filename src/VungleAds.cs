@@ -74,7 +74,7 @@ public sealed class VungleAds : AdBase
             }
         };
 
-        Vungle.onAdStartedEvent += (log) =>
+        Vungle.onAdStartedEvent += (placementID) =>
         {
             if(onAdStarted != null)
             {
