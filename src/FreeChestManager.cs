@@ -92,11 +92,11 @@ public class FreeChestManager : Singleton<FreeChestManager>
     private bool isNewDay(){
         // The day is counted from the start of the calendar, so the same date a year later is a
         // new day.
-        int currentYearDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
-        Debug.Log("currentYearDay " + currentYearDay);
+        int currentDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
+        Debug.Log("currentYearDay " + currentDay);
         Debug.Log("FreeChestTriggerDay "+ CommonDataManager.Instance.FreeChestTriggerDay);
         
-        return currentYearDay != CommonDataManager.Instance.FreeChestTriggerDay;
+        return currentDay != CommonDataManager.Instance.FreeChestTriggerDay;
     }
 
     public bool shouldShowFreeChestWhenBackingHome()
@@ -175,13 +175,13 @@ public class FreeChestManager : Singleton<FreeChestManager>
         showFreeChestCallback = callback;
         WindowUtil.ShowPopUpWindow("BigWinView");
         lastShowFreeChestTimestamp = TimeUtils.GetCurrentUTCMilliSeconds() / 1000;
-        int currentYearDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
+        int currentDay = (int)(System.DateTime.Now.Ticks / System.TimeSpan.TicksPerDay);
         // The new-day reset has to run before the increment so the first chest of a day counts as
         // 1.
         if (isNewDay()){
             Debug.Log("free chest : a new day arrived");
             CommonDataManager.Instance.FreeChestOpeningTimeInDay = 0;
-            CommonDataManager.Instance.FreeChestTriggerDay =currentYearDay;
+            CommonDataManager.Instance.FreeChestTriggerDay =currentDay;
         }
         CommonDataManager.Instance.FreeChestOpeningTimeInDay += 1;
 
