@@ -206,11 +206,11 @@ public class FreeBallManager : Singleton<FreeBallManager>
             }
 
             // 获取当前计数下
-            int playCount = mFreeBallisplayIndex % mFreeBallisplayOrder.Length;
-            Logger.I("本次配置序号为: " + playCount + "配置总量为: " + mFreeBallisplayOrder.Length, "Logger");
+            int orderIndex = mFreeBallisplayIndex % mFreeBallisplayOrder.Length;
+            Logger.I("本次配置序号为: " + orderIndex + "配置总量为: " + mFreeBallisplayOrder.Length, "Logger");
             #endregion
 
-            string displayType = mFreeBallisplayOrder[playCount];
+            string displayType = mFreeBallisplayOrder[orderIndex];
 
             Logger.I("本次免费皮肤播放奖励类型为: " + displayType, "Logger");
 
