@@ -193,10 +193,10 @@ public class BigwinComponent : MonoBehaviour {
                 
                 var nativeView = WindowUtil.ShowPopUpWindow("NativeAdView", -1, true);
                 var component = nativeView.GetComponent<NativeAdView>();
-                var packageName = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestnormalads";
+                var adInfo = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestnormalads";
                     
-                Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", packageName);
-                AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", packageName);
+                Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", adInfo);
+                AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", adInfo);
                     
                 component.LoadAd(nativeAd);
                 nativeAdShown = true;
@@ -261,10 +261,10 @@ public class BigwinComponent : MonoBehaviour {
         }
         
         if (nativeAd != null) {
-            var packageName = "close-freechestbigwin-" + nativeAd.placementId + "-" + nativeAd.platform.ToString();
+            var adInfo = "close-freechestbigwin-" + nativeAd.placementId + "-" + nativeAd.platform.ToString();
             
-            Singleton<EventLogger>.Instance.LogEvent("native_ad_action", "adinfo", packageName);
-            AppsFlyerLogger.trackEvent("native_ad_action", "adinfo", packageName);
+            Singleton<EventLogger>.Instance.LogEvent("native_ad_action", "adinfo", adInfo);
+            AppsFlyerLogger.trackEvent("native_ad_action", "adinfo", adInfo);
         }
     }
 
@@ -289,10 +289,10 @@ public class BigwinComponent : MonoBehaviour {
     public void chestZoomEnd() {
         Debug.Log("chestZoomEnd");
         if (nativeAd != null) {
-            var packageName = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestbinwin";
+            var adInfo = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestbinwin";
             
-            Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", packageName);
-            AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", packageName);
+            Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", adInfo);
+            AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", adInfo);
             
             AdReportUtil.ReportNativeGift("openchestbinwin", nativeAd.placementId);
 
