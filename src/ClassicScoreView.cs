@@ -82,14 +82,12 @@ public class ClassicScoreView : BaseScoreView
 	private void AdsforCoinClick() {
 		SoundController.Instance.PlayButtonPress();
 		EventLogger.Instance.LogEvent("add_coins_scoreview","classic","click");
-		bool rewardResult = RewardAdsManager.Instance.IsCanShow ();
-		if (rewardResult) {
+		if (RewardAdsManager.Instance.IsCanShow ()) {
 			RewardAdsManager.Instance.ShowAd (VideoAdConst.AD_Location_URGE, AdCallBack);
 			VideoAdReportHelper.ReportVideoAdImpresstionSuccess (VideoAdConst.Impresstion_Urge);
 		} else {
 			// Falls back to an interstitial ad when no rewarded video is ready.
-			bool result = InterstitialAdsManager.Instance.IsCanShow();
-			if (result) {
+			if (InterstitialAdsManager.Instance.IsCanShow()) {
 				InterstitialAdsManager.Instance.ShowAd (VideoAdConst.AD_Location_URGE, AdCallBack);
 				VideoAdReportHelper.ReportVideoAdImpresstionSuccess (VideoAdConst.Impresstion_Urge);
 			} else {

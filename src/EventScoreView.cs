@@ -140,8 +140,7 @@ public class EventScoreView : BaseScoreView {
         Singleton<SoundController>.Instance.PlayButtonPress();
         // A rewarded ad is preferred. An interstitial is the fallback, and the same callback
         // grants the reward for a finished video or a shown interstitial.
-        var show = Singleton<RewardAdsManager>.Instance.IsCanShow();
-        if (show) {
+        if (Singleton<RewardAdsManager>.Instance.IsCanShow()) {
             Singleton<RewardAdsManager>.Instance.ShowAd(VideoAdConst.AD_Location_URGE, UrgeAdCallBack, null);
 
             VideoAdReportHelper.ReportVideoAdImpresstionSuccess(VideoAdConst.Impresstion_Urge);

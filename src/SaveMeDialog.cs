@@ -164,8 +164,7 @@ public class SaveMeDialog : MonoBehaviour {
 
 		} else {
 			EventLogger.Instance.LogEvent ("save_me", GetCurrentPattern (), "video_yes");
-			bool result = RewardAdsManager.Instance.IsCanShow ();
-			if (result) {
+			if (RewardAdsManager.Instance.IsCanShow ()) {
 				RewardAdsManager.Instance.ShowAd (VideoAdConst.AD_Location_Timeout, AdCallBack);
 				// While the video plays, the bar reaching zero does not end the run; AdCallBack
 				// clears this flag on failure or cancel.
