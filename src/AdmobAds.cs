@@ -95,7 +95,7 @@ public sealed class AdmobAds : AdBase
         string android_id = secure.CallStatic<string>("getString", contentResolver, "android_id");
         // The test device id is the uppercase MD5 hex of the Android ID. This only works on
         // Android.
-        return Md5Sum(android_id).ToUpper();;
+        return Md5Sum(android_id).ToUpper();
     }
 
     private static string Md5Sum(string strToEncrypt)

@@ -176,7 +176,7 @@ public class InterstitialAdsManager : Singleton<InterstitialAdsManager>
     {
         // True only while Time.time, the seconds since startup, is below QueueResetInterval. For
         // example, with an interval of 60, this reads "y" for the first minute of the session.
-        return (Time.time - adConfig.QueueResetInterval) < 0 ? true : false;
+        return (Time.time - adConfig.QueueResetInterval) < 0;
     }
 
     private AdResultReason HasShowChange(AdBase ad)
