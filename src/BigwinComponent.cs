@@ -193,10 +193,10 @@ public class BigwinComponent : MonoBehaviour {
                 
                 var nativeView = WindowUtil.ShowPopUpWindow("NativeAdView", -1, true);
                 var component = nativeView.GetComponent<NativeAdView>();
-                var packageName = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestnormalads";
+                var adInfo = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestnormalads";
                     
-                Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", packageName);
-                AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", packageName);
+                Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", adInfo);
+                AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", adInfo);
                     
                 component.LoadAd(nativeAd);
                 nativeAdShown = true;
@@ -231,7 +231,7 @@ public class BigwinComponent : MonoBehaviour {
         // Second press in Open closes; the interstitial is skipped after a doubled reward or once
         // a native ad was shown.
         if (state == BigwinState.Open) {
-            Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
+            Singleton<BSKCore.NotificationController>.Instance.SendNotification((uint)BSKCore.NCMSG.RewardBoxFreeFinished);
             WindowUtil.CloseWindow(this.gameObject);
             if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {
                 Singleton<InterstitialAdsManager>.Instance.ShowAd("Bigwin", null);
@@ -253,7 +253,7 @@ public class BigwinComponent : MonoBehaviour {
 
     public void closeAction() {
         VideoAdReportHelper.ReportVideoAdImpresstionFail(VideoAdConst.FAIL_Cancel);
-        Singleton<BSKCore.NotificationController>.Instance.SendNotification(40u);
+        Singleton<BSKCore.NotificationController>.Instance.SendNotification((uint)BSKCore.NCMSG.RewardBoxFreeFinished);
         WindowUtil.CloseWindow(this.gameObject);
 
         if (!isDouble && Singleton<InterstitialAdsManager>.Instance.IsCanShow() && !nativeAdShown) {
@@ -261,10 +261,10 @@ public class BigwinComponent : MonoBehaviour {
         }
         
         if (nativeAd != null) {
-            var packageName = "close-freechestbigwin-" + nativeAd.placementId + "-" + nativeAd.platform.ToString();
+            var adInfo = "close-freechestbigwin-" + nativeAd.placementId + "-" + nativeAd.platform.ToString();
             
-            Singleton<EventLogger>.Instance.LogEvent("native_ad_action", "adinfo", packageName);
-            AppsFlyerLogger.trackEvent("native_ad_action", "adinfo", packageName);
+            Singleton<EventLogger>.Instance.LogEvent("native_ad_action", "adinfo", adInfo);
+            AppsFlyerLogger.trackEvent("native_ad_action", "adinfo", adInfo);
         }
     }
 
@@ -289,10 +289,10 @@ public class BigwinComponent : MonoBehaviour {
     public void chestZoomEnd() {
         Debug.Log("chestZoomEnd");
         if (nativeAd != null) {
-            var packageName = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestbinwin";
+            var adInfo = nativeAd.platform.ToString() + "-" + nativeAd.placementId + "-" + nativeAd.placementKey + "-openchestbinwin";
             
-            Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", packageName);
-            AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", packageName);
+            Singleton<EventLogger>.Instance.LogEvent("native_ad_register", "adinfo", adInfo);
+            AppsFlyerLogger.trackEvent("native_ad_register", "adinfo", adInfo);
             
             AdReportUtil.ReportNativeGift("openchestbinwin", nativeAd.placementId);
 
