@@ -477,7 +477,7 @@ namespace RenveVel
 					Singleton<CommonDataManager>.Instance.HasNewSkin = true;
 					unlockedModels.Add(model);
 					if(isNeedNotify)
-						NotificationController.Instance.SendNotification(14u, new object[]{model});
+						NotificationController.Instance.SendNotification((uint)NOTIFICATION_ENUM.BALLSKIN_UNLOCK, new object[]{model});
 
 				}
 			}
