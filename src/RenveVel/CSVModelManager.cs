@@ -233,36 +233,36 @@ namespace RenveVel
             CSVTable table = csvLoader.LoadCSV("CSVTable/BallSkinResource");
             foreach (var line in table.Records)
             {
-                TBallSkinResModel conditionModel = new TBallSkinResModel();
+                TBallSkinResModel ballSkinResModel = new TBallSkinResModel();
                 foreach (var headerName in table.Headers)
                 {
                     if (string.Equals(headerName, "ID"))
                     {
-                        conditionModel.ID = Convert.ToInt32(line.GetField(headerName));
+                        ballSkinResModel.ID = Convert.ToInt32(line.GetField(headerName));
                     }
                     else if (string.Equals(headerName, "Name"))
                     {
-                        conditionModel.BallSkinName = line.GetField(headerName);
+                        ballSkinResModel.BallSkinName = line.GetField(headerName);
                     }else if (string.Equals(headerName, "JPG"))
                     {
-                        conditionModel.JPGName = line.GetField(headerName);
+                        ballSkinResModel.JPGName = line.GetField(headerName);
                     }
                     else if (string.Equals(headerName, "R"))
                     {
                         // The colour channels are parsed as plain ints. Their range is not checked
                         // here.
-                        conditionModel.R = Convert.ToInt32(line.GetField(headerName));
+                        ballSkinResModel.R = Convert.ToInt32(line.GetField(headerName));
                     }
                     else if (string.Equals(headerName, "G"))
                     {
-                        conditionModel.G = Convert.ToInt32(line.GetField(headerName));
+                        ballSkinResModel.G = Convert.ToInt32(line.GetField(headerName));
                     }
                     else if (string.Equals(headerName, "B"))
                     {
-                        conditionModel.B = Convert.ToInt32(line.GetField(headerName));
+                        ballSkinResModel.B = Convert.ToInt32(line.GetField(headerName));
                     }
                 }
-                ballSkinResModells.Add(conditionModel);
+                ballSkinResModells.Add(ballSkinResModel);
             }
             return ballSkinResModells;
         }
