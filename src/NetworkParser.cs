@@ -53,23 +53,19 @@ public sealed class NetworkParser
                 JsonData currentEvent = jsonData["current_event"];
                 if (currentEvent.ContainsKey("event_id"))
                 {
-                    string event_id = (string)currentEvent["event_id"];
-                    eventInfo.event_id = event_id;
+                    eventInfo.event_id = (string)currentEvent["event_id"];
                 }
                 if (currentEvent.ContainsKey("title"))
                 {
-                    string title = (string)currentEvent["title"];
-                    eventInfo.title = title;
+                    eventInfo.title = (string)currentEvent["title"];
                 }
                 if (currentEvent.ContainsKey("desc"))
                 {
-                    string desc = (string)currentEvent["desc"];
-                    eventInfo.desc = desc;
+                    eventInfo.desc = (string)currentEvent["desc"];
                 }
                 if (currentEvent.ContainsKey("status"))
                 {
-                    string status = (string)currentEvent["status"];
-                    eventInfo.status = status;
+                    eventInfo.status = (string)currentEvent["status"];
                 }
                 if (currentEvent.ContainsKey("config"))
                 {
@@ -82,13 +78,11 @@ public sealed class NetworkParser
                         eventInfo.config = new EventConfigModel();
                         if (rule.ContainsKey("type"))
                         {
-                            int type = (int)rule["type"];
-                            eventInfo.config.eventType = type;
+                            eventInfo.config.eventType = (int)rule["type"];
                         }
                         if (rule.ContainsKey("message"))
                         {
-                            string message = (string)rule["message"];
-                            eventInfo.config.eventMsg = message;
+                            eventInfo.config.eventMsg = (string)rule["message"];
                         }
                     }
                 }
@@ -97,14 +91,12 @@ public sealed class NetworkParser
                 {
                     // The cast expects LitJson to hold the number as a long. A small timestamp
                     // stored as an int would throw here and skip the deadline.
-                    long start = (long)currentEvent["start_timestamp"];
-                    eventInfo.start_timestamp = start;
+                    eventInfo.start_timestamp = (long)currentEvent["start_timestamp"];
                 }
 
                 if (currentEvent.ContainsKey("deadline_timestamp"))
                 {
-                    long end = (long)currentEvent["deadline_timestamp"];
-                    eventInfo.deadline_timestamp = end;
+                    eventInfo.deadline_timestamp = (long)currentEvent["deadline_timestamp"];
                 }
             }
             else
@@ -150,8 +142,7 @@ public sealed class NetworkParser
             }
             if (jsonData.ContainsKey("last_update_timestamp"))
             {
-                long lastTimestamp = long.Parse(jsonData["last_update_timestamp"].ToString());
-                leaderboard.lastUpdateTime = lastTimestamp;
+                leaderboard.lastUpdateTime = long.Parse(jsonData["last_update_timestamp"].ToString());
             }
         }
         catch (Exception e)
@@ -187,8 +178,7 @@ public sealed class NetworkParser
         EventLeaderboardItem leaderboardItem = new EventLeaderboardItem();
         if (json.ContainsKey("user_id"))
         {
-            string userId = (string)json["user_id"];
-            leaderboardItem.user_id = userId;
+            leaderboardItem.user_id = (string)json["user_id"];
         }
 
         string userName = string.Empty;
@@ -213,8 +203,7 @@ public sealed class NetworkParser
 
         if (json.ContainsKey("rank"))
         {
-            int rank = (int)json["rank"];
-            leaderboardItem.rank = rank;
+            leaderboardItem.rank = (int)json["rank"];
         }
         if (json.ContainsKey("score_number_part"))
         {
