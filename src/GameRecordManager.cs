@@ -69,8 +69,7 @@ public class GameRecordManager : Singleton<GameRecordManager>
         String str = DataSaveHelper.ReadDataFromFile(FOLDER_CLASSIC, FILE_CLASSIC);
         if (!String.IsNullOrEmpty(str))
         {
-            List<ClassicGameRecord> data = JsonMapper.ToObject<List<ClassicGameRecord>>(str);
-            return data;
+            return JsonMapper.ToObject<List<ClassicGameRecord>>(str);
         }
         return null;
     }
@@ -123,8 +122,7 @@ public class GameRecordManager : Singleton<GameRecordManager>
         String str = DataSaveHelper.ReadDataFromFile(FOLDER_PVP, FILE_PVP);
         if (!String.IsNullOrEmpty(str))
         {
-            List<PvPGameRecord> data = JsonMapper.ToObject<List<PvPGameRecord>>(str);
-            return data;
+            return JsonMapper.ToObject<List<PvPGameRecord>>(str);
         }
         return null;
     }
@@ -175,8 +173,7 @@ public class GameRecordManager : Singleton<GameRecordManager>
         String str = DataSaveHelper.ReadDataFromFile(FOLDER_CHALLENGE, FILE_CHALLENGE + chanllengeIndex);
         if (!String.IsNullOrEmpty(str))
         {
-            List<ChanllengeGameRecord> data = JsonMapper.ToObject<List<ChanllengeGameRecord>>(str);
-            return data;
+            return JsonMapper.ToObject<List<ChanllengeGameRecord>>(str);
         }
         return null;
     }
@@ -237,8 +234,7 @@ public class GameRecordManager : Singleton<GameRecordManager>
         String str = DataSaveHelper.ReadDataFromFile(FOLDER_ADVENTURE, FILE_ADVENTURE + levelIndex);
         if (!String.IsNullOrEmpty(str))
         {
-            List<AdventureGameRecord> data = JsonMapper.ToObject<List<AdventureGameRecord>>(str);
-            return data;
+            return JsonMapper.ToObject<List<AdventureGameRecord>>(str);
         }
         return null;
     }
