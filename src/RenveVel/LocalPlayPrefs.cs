@@ -133,20 +133,17 @@ namespace RenveVel
         //获取接口
         object GetIntValue(String key, Int32 nDefaultValue, bool isCommonData)
         {
-            int value = PlayerPrefs.GetInt(GetCurrenLevelKey(key, isCommonData), nDefaultValue);
-            return value;
+            return PlayerPrefs.GetInt(GetCurrenLevelKey(key, isCommonData), nDefaultValue);
         }
 
         object GetFloatValue(String key, Single fDefaultValue, bool isCommonData)
         {
-            float value = PlayerPrefs.GetFloat(GetCurrenLevelKey(key, isCommonData), fDefaultValue);
-            return value;
+            return PlayerPrefs.GetFloat(GetCurrenLevelKey(key, isCommonData), fDefaultValue);
         }
 
         object GetStringValue(String key, String strDefaultValue, bool isCommonData)
         {
-            string value = PlayerPrefs.GetString(GetCurrenLevelKey(key, isCommonData), strDefaultValue);
-            return value;
+            return PlayerPrefs.GetString(GetCurrenLevelKey(key, isCommonData), strDefaultValue);
         }
         object GetBooleanValue(String key, Int32 defaultValue, bool isCommonData)
         {
