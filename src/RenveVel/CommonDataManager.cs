@@ -1427,8 +1427,7 @@ namespace RenveVel
 
         public bool GetPassPlayAdventureLevel(int levelIndex)
         {
-            bool value = GetValue(KEY_PASS_ADVENTURE_LEVEL + levelIndex, false);
-            return value;
+            return GetValue(KEY_PASS_ADVENTURE_LEVEL + levelIndex, false);
         }
 
         public void SetPassPlayAdventureLevel(int levelIndex,bool value)

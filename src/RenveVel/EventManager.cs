@@ -305,8 +305,7 @@ namespace RenveVel
 
         public int MaxScoreInEvent(string eventId)
         {
-            int max = Singleton<CommonDataManager>.Instance.getMaxEventScore(eventId);
-            return max;
+            return Singleton<CommonDataManager>.Instance.getMaxEventScore(eventId);
         }
 
         /// <summary>
