@@ -93,8 +93,8 @@ namespace RenveVel
         /// Key values, not the constant names, decide what is stored. Keep the strings unchanged
         /// even if the constants are renamed.
         /// </summary>
-        private const string kEY_APPFlY = "key_appfly_r2";
-        private const string kEY_APPsFlY_SRC = "key_appsflyer_src";
+        private const string KEY_APPFLY = "key_appfly_r2";
+        private const string KEY_APPSFLYER_SRC = "key_appsflyer_src";
         private const string KEY_MEDIA_SOURCE = "key_media_source";
 
         //记录每一次游戏生命周期，每次重新开始游戏都会重置
@@ -117,7 +117,7 @@ namespace RenveVel
         private const string KEY_EVERY_PLAY_COUNT = "every_play_count";
 
         private const string KEY_CAMPAIGN_ID = "campaign_id";
-        private const string kEY_AF_SITE_ID = "af_site_id";
+        private const string KEY_AF_SITE_ID = "af_site_id";
         private const string KEY_AF_CHANNEL = "af_channel";
 
         private const string KEY_VIBRATE_ENABLE = "Vibrate";
@@ -549,14 +549,14 @@ namespace RenveVel
 
         public string AppFlyer
         {
-            get { return GetValue(kEY_APPFlY, ""); }
-            set { SaveValue(kEY_APPFlY, value); }
+            get { return GetValue(KEY_APPFLY, ""); }
+            set { SaveValue(KEY_APPFLY, value); }
         }
 
         public string AppFlyerSrc
         {
-            get { return GetValue(kEY_APPsFlY_SRC, ""); }
-            set { SaveValue(kEY_APPsFlY_SRC, value); }
+            get { return GetValue(KEY_APPSFLYER_SRC, ""); }
+            set { SaveValue(KEY_APPSFLYER_SRC, value); }
         }
 
         /// <summary>
@@ -585,8 +585,8 @@ namespace RenveVel
 
         public string AfSiteId
         {
-            get { return GetValue(kEY_AF_SITE_ID, ""); }
-            set { SaveValue(kEY_AF_SITE_ID, value); }
+            get { return GetValue(KEY_AF_SITE_ID, ""); }
+            set { SaveValue(KEY_AF_SITE_ID, value); }
         }
 
         public string campaignId
