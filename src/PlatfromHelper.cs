@@ -190,7 +190,7 @@ public class RemoteConfig
                 //原生广告功能开关
                 string native_ads_config = jsonFromJson["remote_config"]["native_ads_config"].ToJson();
                 Singleton<CommonDataManager>.Instance.NativeAdConfig = native_ads_config;
-                var Ins = new SSNativeAdsInitializer();                              
+                new SSNativeAdsInitializer();                              
 
             }
             if (JsonDataContainsKey(jsonFromJson["remote_config"], "interstitial_ads_config"))
