@@ -156,9 +156,9 @@ public class RemoteConfig
                 if (JsonDataContainsKey(jsonFromJson["remote_config"]["switchers_config"], "ai_config"))
                 {
                     //ai配置
-                    string swith = jsonFromJson["remote_config"]["switchers_config"]["ai_config"].ToJson();
-                    AISettings a_switch = JsonMapper.ToObject<AISettings>(swith);
-                    result.AISetting = a_switch;
+                    string ai_config = jsonFromJson["remote_config"]["switchers_config"]["ai_config"].ToJson();
+                    AISettings _aiSetting = JsonMapper.ToObject<AISettings>(ai_config);
+                    result.AISetting = _aiSetting;
                 }
                 if (JsonDataContainsKey(jsonFromJson["remote_config"]["switchers_config"], "mode_unlock"))
                 {
