@@ -278,7 +278,6 @@ public class EventUIHelper
         _Description.text = "classic";
         _PreImageHolder.SetActive(false);
         // Reads playerGoalSetting, so that field must be assigned before any score refresh.
-        bool couldShowCombo = (playerGoalSetting.CleanCount > 0);
         RefreshCombo();
         _SelfScoreTxt.GetComponent<Text>().text = string.Format("<color=#00C1EA>{0}</color>", score);
         _SelfScoreTxt.GetComponent<DOTweenAnimation>().DORestart();
@@ -288,7 +287,6 @@ public class EventUIHelper
     {
         _Description.text = "Crazy Hoops";
         _PreImageHolder.SetActive(false);
-        bool couldShowCombo = (playerGoalSetting.CleanCount > 0);
         RefreshCombo();
         _SelfScoreTxt.GetComponent<Text>().text = string.Format("<color=#00C1EA>{0}</color>", score);
         _SelfScoreTxt.GetComponent<DOTweenAnimation>().DORestart();
