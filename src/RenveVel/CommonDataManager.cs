@@ -637,7 +637,7 @@ namespace RenveVel
         {
             // The default "0" means "never entered". The value is stored as text and parsed with
             // Convert.ToInt32, so only values within 32-bit range read back.
-            get { string result = GetValue(KEY_FIRST_ENTER_TIME, "0"); return Convert.ToInt32(result); }
+            get { return Convert.ToInt32(GetValue(KEY_FIRST_ENTER_TIME, "0")); }
             set { SaveValue(KEY_FIRST_ENTER_TIME, value.ToString()); }
         }
 
@@ -645,7 +645,7 @@ namespace RenveVel
         {
             // Zero is returned until a rate popup time has been saved. The same 32-bit parse rule
             // as the other text-stored timestamps applies.
-            get { string result = GetValue(KEY_LAST_RATE_TIME, "0"); return Convert.ToInt32(result); }
+            get { return Convert.ToInt32(GetValue(KEY_LAST_RATE_TIME, "0")); }
             set { SaveValue(KEY_LAST_RATE_TIME, value.ToString()); }
         }
 
@@ -700,7 +700,7 @@ namespace RenveVel
         {
             // Zero until ResetDailyData first runs, so a fresh install never matches today's day
             // start. Stored as text and parsed as a 32-bit int.
-            get { string result = GetValue(KEY_DAILY_ENTER_TIME, "0"); return Convert.ToInt32(result); }
+            get { return Convert.ToInt32(GetValue(KEY_DAILY_ENTER_TIME, "0")); }
             set { SaveValue(KEY_DAILY_ENTER_TIME, value.ToString()); }
         }
 
