@@ -36,7 +36,7 @@ public sealed class EventInfoModel
             // TimeUtils.GetCurrentUTCMilliSeconds.
             long startDiff = (TimeUtils.GetCurrentUTCMilliSeconds() - start_timestamp) / 1000;
             long deadlineDiff = (deadline_timestamp - TimeUtils.GetCurrentUTCMilliSeconds()) / 1000;
-            return (startDiff >= 0 && deadlineDiff >= 0) ? true : false;
+            return startDiff >= 0 && deadlineDiff >= 0;
         }
     }
 }
