@@ -218,35 +218,44 @@ public class CoinTests
     public void FreeBallFollowsTheDisplayOrderAndTheLockedGroups()
     {
         FreshData();
-        // FreeBallManager reads the shared skin manager: give it this data folder's skins.
-        typeof(Singleton<BallSkinManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static)
-            .SetValue(null, new BallSkinManager());
-        BallSkinManager.Instance.Init();
-        CommonDataManager data = CommonDataManager.Instance;
-        FreeBallManager balls = FreeBalls("video");
-        NoAds();
-        Assert.Null(balls.TryShowFreeBallView());
-        VideoReady();
-        Assert.Equal("RandomSkinUnlockDialog", balls.TryShowFreeBallView().name);
-        Assert.Null(FreeBalls("banner").TryShowFreeBallView());
-
-        data.AppFlyer = "Non-organic";
-        Assert.Equal("SpecialSkinUnlockDialog", balls.TryShowFreeBallView().name);
-        data.MoneyUserFreeBallConfirm = true;
-        Assert.Equal("RandomSkinUnlockDialog", balls.TryShowFreeBallView().name);
-        for (int i = 0; i < 20; i++)
+        // FreeBallManager reads the shared skin manager: give it this data folder's skins, and put
+        // back the one found, which GameController.Launch initializes once a process.
+        FieldInfo instance = typeof(Singleton<BallSkinManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        object before = instance.GetValue(null);
+        instance.SetValue(null, new BallSkinManager());
+        try
         {
-            Assert.False(balls.RandomLockedSkin.InSpecialGroup);
-        }
+            BallSkinManager.Instance.Init();
+            CommonDataManager data = CommonDataManager.Instance;
+            FreeBallManager balls = FreeBalls("video");
+            NoAds();
+            Assert.Null(balls.TryShowFreeBallView());
+            VideoReady();
+            Assert.Equal("RandomSkinUnlockDialog", balls.TryShowFreeBallView().name);
+            Assert.Null(FreeBalls("banner").TryShowFreeBallView());
 
-        data.AppFlyer = "";
-        foreach (BallSkinModel skin in BallSkinManager.Instance.LockedSkinModelDic.Values)
-        {
-            if (skin.InRandomGroup)
+            data.AppFlyer = "Non-organic";
+            Assert.Equal("SpecialSkinUnlockDialog", balls.TryShowFreeBallView().name);
+            data.MoneyUserFreeBallConfirm = true;
+            Assert.Equal("RandomSkinUnlockDialog", balls.TryShowFreeBallView().name);
+            for (int i = 0; i < 20; i++)
             {
-                BallSkinManager.Instance.AddUnlockedSkinName(skin.Name);
+                Assert.False(balls.RandomLockedSkin.InSpecialGroup);
             }
+
+            data.AppFlyer = "";
+            foreach (BallSkinModel skin in BallSkinManager.Instance.LockedSkinModelDic.Values)
+            {
+                if (skin.InRandomGroup)
+                {
+                    BallSkinManager.Instance.AddUnlockedSkinName(skin.Name);
+                }
+            }
+            Assert.Null(balls.TryShowFreeBallView());
         }
-        Assert.Null(balls.TryShowFreeBallView());
+        finally
+        {
+            instance.SetValue(null, before);
+        }
     }
 }
