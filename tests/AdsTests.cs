@@ -195,10 +195,7 @@ public class AdsTests
     {
         FakeAd ad = new FakeAd("only", 3, true);
         RewardAdsManager manager = ManagerWith(ad);
-        FieldInfo instance = typeof(Singleton<RewardAdsManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-        object before = instance.GetValue(null);
-        instance.SetValue(null, manager);
-        try
+        Singletons.With(manager, () =>
         {
             // The chest's double video is cancelled: the chest pays its plain reward.
             Host.ComposeScene("Main");
@@ -212,11 +209,7 @@ public class AdsTests
             chest.okAction();
             Assert.Equal("×" + reward, chest.increasedLab.text);
             Assert.Equal(coins + reward, CoinManager.Instance.CoinCount);
-        }
-        finally
-        {
-            instance.SetValue(null, before);
-        }
+        });
 
         // Vungle tells a view closed before its end: the caller hears a cancel.
         VungleAds vungle = new VungleAds();
@@ -243,11 +236,8 @@ public class AdsTests
     {
         FreshData();
         CommonDataManager.Instance.VideoSDKConfig = "[{\"name\":\"applovin\",\"placement_id\":\"applovin-key\",\"order\":1,\"enable\":true,\"need_reload\":true}]";
-        FieldInfo instance = typeof(Singleton<RewardAdsManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-        object before = instance.GetValue(null);
         RewardAdsManager manager = new RewardAdsManager();
-        instance.SetValue(null, manager);
-        try
+        Singletons.With(manager, () =>
         {
             Host.ComposeScene("Main");
             manager.Init(GameController.Instance.gameObject);
@@ -259,11 +249,7 @@ public class AdsTests
             Frames.StepUntil(manager.IsCanShow);
 
             Assert.Equal(new[] { AdResult.AD_VIDEO_SUCCESS }, answers);
-        }
-        finally
-        {
-            instance.SetValue(null, before);
-        }
+        });
     }
 
     [Fact]

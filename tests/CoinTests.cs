@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using BSKCore;
 using RenveVel;
 using UnityEngine;
@@ -218,12 +217,8 @@ public class CoinTests
     public void FreeBallFollowsTheDisplayOrderAndTheLockedGroups()
     {
         FreshData();
-        // FreeBallManager reads the shared skin manager: give it this data folder's skins, and put
-        // back the one found, which GameController.Launch initializes once a process.
-        FieldInfo instance = typeof(Singleton<BallSkinManager>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
-        object before = instance.GetValue(null);
-        instance.SetValue(null, new BallSkinManager());
-        try
+        // FreeBallManager reads the shared skin manager: give it this data folder's skins.
+        Singletons.With(new BallSkinManager(), () =>
         {
             BallSkinManager.Instance.Init();
             CommonDataManager data = CommonDataManager.Instance;
@@ -252,10 +247,6 @@ public class CoinTests
                 }
             }
             Assert.Null(balls.TryShowFreeBallView());
-        }
-        finally
-        {
-            instance.SetValue(null, before);
-        }
+        });
     }
 }

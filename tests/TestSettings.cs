@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -36,5 +37,27 @@ public static class TestData
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", dir);
         Engine.Reset();
         return dir;
+    }
+}
+
+public static class Singletons
+{
+    /// <summary>
+    /// Runs body with instance as Singleton&lt;T&gt;.Instance, then puts back the one found: the game's
+    /// launch initializes the shared singletons once a process.
+    /// </summary>
+    public static void With<T>(T instance, Action body) where T : class, new()
+    {
+        FieldInfo field = typeof(Singleton<T>).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static);
+        object before = field.GetValue(null);
+        field.SetValue(null, instance);
+        try
+        {
+            body();
+        }
+        finally
+        {
+            field.SetValue(null, before);
+        }
     }
 }
